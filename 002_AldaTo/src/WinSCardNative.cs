@@ -12,6 +12,9 @@ namespace AldaTo
         // This value causes SCardListReaders to return a pointer to a multiple SZ that contains the list of card readers in the user's system.
         public const uint SCARD_AUTOALLOCATE = unchecked((uint)-1);
 
+        // Status code every WinSCard call returns on success.
+        public const uint SCARD_S_SUCCESS = 0;
+
         // Intercepted system calls
         [DllImport("WinSCard.dll", EntryPoint = "SCardEstablishContext")]
         public static extern int SCardEstablishContext(

@@ -209,9 +209,9 @@ namespace SeldeLor
 
             FetchNumLines();
             
-            // On .NET Framework this removes only "\r\n" pairs, so the lines are joined into a
-            // single string for the format parsers.
-            String temp = m_mrzLines.Replace(System.Environment.NewLine, string.Empty);
+            // Removes the "\r\n" pairs, so the lines are joined into a single string for the
+            // format parsers.
+            String temp = m_mrzLines.Replace("\r\n", string.Empty);
             if (nblines == 2)
             {
                 // A leading "P" is tested before the national ID layout, so passports always take

@@ -1,0 +1,53 @@
+#!/usr/bin/env bash
+# One entry point for this checkout:
+#   bash build.sh test    install what is missing, build everything, run the tests
+#   bash build.sh build   install what is missing and build everything
+set -euo pipefail
+cd "$(dirname "$0")"
+ROOT=$(pwd)
+CONFIG=Release
+
+deps() {
+    local packages="mono-devel libmono-system-windows-forms4.0-cil libmono-i18n4.0-all xvfb xauth gcc"
+    local missing="" p
+    for p in $packages; do
+        dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"
+    done
+    if [ -n "$missing" ]; then
+        apt-get update -q
+        DEBIAN_FRONTEND=noninteractive apt-get install -y -q --no-install-recommends $missing
+    fi
+}
+
+build() {
+    deps
+    dotnet build "$ROOT/tests/Tests.csproj" -c $CONFIG -nologo -v q
+}
+
+run_tests() {
+    build
+    local packages runner log
+    packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
+    runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+    log=$(mktemp)
+    local rc=0
+    xvfb-run -a mono "$runner" "$ROOT/tests/bin/$CONFIG/net48/Tests.dll" 2>&1 | tee "$log" || rc=$?
+    # The runner closes with "Total: N, Errors: N, Failed: N, Skipped: N".
+    local line total errors failed
+    line=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" "$log" | tail -n 1)
+    rm -f "$log"
+    if [ -z "$line" ]; then echo "0 passed, 1 failed"; return 1; fi
+    total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line")
+    errors=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$line")
+    failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$line")
+    skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$line")
+    echo "$((total - failed - skipped)) passed, $((failed + errors)) failed"
+    return $rc
+}
+
+case "${1:-test}" in
+    deps) deps ;;
+    build) build ;;
+    test) run_tests ;;
+    *) echo "usage: bash build.sh [deps|build|test]" >&2; exit 2 ;;
+esac
