@@ -2,6 +2,7 @@
 # One entry point for this checkout:
 #   bash build.sh test    install what is missing, build everything, run the tests
 #   bash build.sh build   install what is missing and build everything
+#   bash build.sh example NAME   build and run examples/NAME against the device file
 set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$(pwd)
@@ -19,9 +20,37 @@ deps() {
     fi
 }
 
+# The device stand-in: one shared library, linked under every name the programs import, so that
+# all of them share one state.
+STUB_NAMES="WinSCard DalnoTroControl"
+
+stub() {
+    mkdir -p "$ROOT/stubs/bin"
+    gcc -shared -fPIC -O2 -Wall -o "$ROOT/stubs/bin/libdevices.so" "$ROOT"/stubs/*.c -lpthread
+}
+
+install_stub() {
+    local dir=$1 name
+    cp "$ROOT/stubs/bin/libdevices.so" "$dir/"
+    for name in $STUB_NAMES; do ln -sf libdevices.so "$dir/lib$name.so"; done
+}
+
 build() {
     deps
+    stub
     dotnet build "$ROOT/tests/Tests.csproj" -c $CONFIG -nologo -v q
+    install_stub "$ROOT/tests/bin/$CONFIG/net48"
+    local example
+    for example in "$ROOT"/examples/*/; do
+        dotnet build "$example" -c $CONFIG -nologo -v q
+        install_stub "$example/bin/$CONFIG/net48"
+    done
+}
+
+example() {
+    build >/dev/null
+    export RENBEVO_DEVICE_FILE=${RENBEVO_DEVICE_FILE:-$ROOT/stubs/devices.txt}
+    mono "$ROOT/examples/$1/bin/$CONFIG/net48/$1.exe"
 }
 
 run_tests() {
@@ -31,7 +60,7 @@ run_tests() {
     runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
     log=$(mktemp)
     local rc=0
-    xvfb-run -a mono "$runner" "$ROOT/tests/bin/$CONFIG/net48/Tests.dll" 2>&1 | tee "$log" || rc=$?
+    xvfb-run -a mono "$runner" "$ROOT/tests/bin/$CONFIG/net48/Tests.dll" -noshadow 2>&1 | tee "$log" || rc=$?
     # The runner closes with "Total: N, Errors: N, Failed: N, Skipped: N".
     local line total errors failed
     line=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" "$log" | tail -n 1)
@@ -49,5 +78,6 @@ case "${1:-test}" in
     deps) deps ;;
     build) build ;;
     test) run_tests ;;
-    *) echo "usage: bash build.sh [deps|build|test]" >&2; exit 2 ;;
+    example) example "$2" ;;
+    *) echo "usage: bash build.sh [deps|build|test|example NAME]" >&2; exit 2 ;;
 esac
