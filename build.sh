@@ -22,7 +22,7 @@ deps() {
 
 # The device stand-in: one shared library, linked under every name the programs import, so that
 # all of them share one state.
-STUB_NAMES="WinSCard DalnoTroControl"
+STUB_NAMES="WinSCard DalnoTroControl ElyMRTD"
 
 stub() {
     mkdir -p "$ROOT/stubs/bin"
