@@ -513,10 +513,10 @@ namespace RENBEVO
                 // catch shows the message. No 1 to 65535 check is made here. A failed parse leaves
                 // every setting unchanged.
                 GL_SCR.glport = int.Parse(txtPort.Text);
-                GL_SCR.glpath = "/CyroLor";
+                GL_SCR.glpath = RENBEVOUtility.Utility.path;
                 // CheckState maps Unchecked to 0, Checked to 1 and Indeterminate to 2.
                 GL_SCR.glAutoRunApp = (int)ckkAutoRunApp.CheckState;
-                RENBEVOUtility.Utility.Saveconfig(Application.StartupPath + "\\CyroLor.conf",
+                RENBEVOUtility.Utility.Saveconfig(Application.StartupPath + "\\" + RENBEVOUtility.Utility.appfileName + ".conf",
                    GL_SCR.glport.ToString(),
                    GL_SCR.glAutoRunApp.ToString(),
                    GL_SCR.AutoUpdateLicense_Flag.ToString());
@@ -582,7 +582,7 @@ namespace RENBEVO
                 }
             }
             // The config file is saved with the stored port, not any unsaved text in txtPort.
-            RENBEVOUtility.Utility.Saveconfig(Application.StartupPath + "\\CyroLor.conf",
+            RENBEVOUtility.Utility.Saveconfig(Application.StartupPath + "\\" + RENBEVOUtility.Utility.appfileName + ".conf",
                 GL_SCR.glport.ToString(),
                 GL_SCR.glAutoRunApp.ToString(),
                 GL_SCR.AutoUpdateLicense_Flag.ToString());
@@ -592,7 +592,7 @@ namespace RENBEVO
         {
             // This only fills the text box. Nothing is applied until Save.
             txtPort.Text = 14820.ToString();
-            GL_SCR.glpath = "/CyroLor";
+            GL_SCR.glpath = RENBEVOUtility.Utility.path;
             GL_SCR.glAutoRunApp = (int)ckkAutoRunApp.CheckState;
         }
         

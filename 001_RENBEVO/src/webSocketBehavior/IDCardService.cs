@@ -23,7 +23,7 @@ namespace webSocketBehavior
 
 		#region class member
 		private SeldeLor.SeldeLor elyMrtd;
-		SeldeLor.ElyMrzParser elyMrzParser;
+		SeldeLor.CyviraMrzParser elyMrzParser;
 
 		private string _Message_respone = string.Empty;
 		private string _readerName;

@@ -11,18 +11,18 @@ namespace RENBEVO.UpdateVersion
         private static string[] ArrSection = null;
         private static string[][] ArrKey = null;
         private static string[][] Arrvalue = null;
-        static RENBEVO.OBNENO.IniFile elyIni;
+        static OBNENO.IniFile elyIni;
         private static string pattnSection = @"(\[.+\])";
         private static string pattnKey = @"(.+=)";
 
         public static string URL_UpdateIni = "http://updates.example/Download/pdwupdate_ini";
         public static string URL_UpdateSetup = "http://updates.example/Download/pdw_agent_setup";
 
-        private static async void InitializeINIUpdate()
+        private static void InitializeINIUpdate()
         {
             try
             {
-                elyIni = new RENBEVO.OBNENO.IniFile(GL_SCR.startupPath + "\\RENBEVO_Agent.ini");
+                elyIni = new OBNENO.IniFile(GL_SCR.startupPath + "\\RENBEVO_Agent.ini");
                 string iniPath = elyIni.IniReadValue("LinkServer", "URL_UpdateIni");
                 if (iniPath != "") URL_UpdateIni = iniPath;
             }
@@ -30,7 +30,7 @@ namespace RENBEVO.UpdateVersion
             try
             {
                 Webini = new WebClient();
-                GL_SCR.IniFiles = await Webini.DownloadStringTaskAsync(URL_UpdateIni);
+                GL_SCR.IniFiles = Webini.DownloadString(URL_UpdateIni);
 
                 MatchCollection matches = Regex.Matches(GL_SCR.IniFiles, pattnSection);
                 ArrSection = new string[matches.Count];
