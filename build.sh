@@ -3,6 +3,7 @@
 #   bash build.sh test    install what is missing, build everything, run the tests
 #   bash build.sh build   install what is missing and build everything
 #   bash build.sh example NAME   build and run examples/NAME against the device file
+#   bash build.sh start   build when needed and start the RENBEVO Agent
 set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$(pwd)
@@ -22,7 +23,7 @@ deps() {
 
 # The device stand-in: one shared library, linked under every name the programs import, so that
 # all of them share one state.
-STUB_NAMES="WinSCard DalnoTroControl ElyMRTD"
+STUB_NAMES="WinSCard DalnoTroControl ElyMRTD ElyMRTDCom RDNIDLib RDNIDLibZD"
 
 stub() {
     mkdir -p "$ROOT/stubs/bin"
@@ -40,6 +41,7 @@ build() {
     stub
     dotnet build "$ROOT/tests/Tests.csproj" -c $CONFIG -nologo -v q
     install_stub "$ROOT/tests/bin/$CONFIG/net48"
+    install_stub "$ROOT/001_RENBEVO/bin/$CONFIG/net48"
     local example
     for example in "$ROOT"/examples/*/; do
         dotnet build "$example" -c $CONFIG -nologo -v q
@@ -60,6 +62,7 @@ run_tests() {
     runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
     log=$(mktemp)
     local rc=0
+    agent_environment
     xvfb-run -a mono "$runner" "$ROOT/tests/bin/$CONFIG/net48/Tests.dll" -noshadow 2>&1 | tee "$log" || rc=$?
     # The runner closes with "Total: N, Errors: N, Failed: N, Skipped: N".
     local line total errors failed
@@ -74,10 +77,33 @@ run_tests() {
     return $rc
 }
 
+# The code joins paths with backslashes, and Windows always has the Run key that auto start uses.
+agent_environment() {
+    export MONO_IOMAP=all
+    mkdir -p "$HOME/.mono/registry/CurrentUser/software/microsoft/windows/currentversion/run"
+}
+
+start() {
+    local out="$ROOT/001_RENBEVO/bin/$CONFIG/net48"
+    if [ ! -f "$out/RENBEVO.exe" ] || [ -n "$(find "$ROOT"/00* "$ROOT/stubs" -newer "$out/RENBEVO.exe" -type f -not -path '*/bin/*' -not -path '*/obj/*' | head -n 1)" ]; then
+        build >/dev/null
+    fi
+    # Without RENBEVO_DEVICE_FILE the agent reads a copy of the sample beside RENBEVO.exe.
+    if [ -z "${RENBEVO_DEVICE_FILE:-}" ]; then
+        [ -f "$out/devices.txt" ] || cp "$ROOT/stubs/devices.txt" "$ROOT/stubs/face.png" "$out/"
+        export RENBEVO_DEVICE_FILE="$out/devices.txt"
+    fi
+    agent_environment
+    cd "$out"
+    [ -f RENBEVO_Agent.ini ] || mono RENBEVO.exe /addini
+    if [ -n "${DISPLAY:-}" ]; then exec mono RENBEVO.exe; else exec xvfb-run -a mono RENBEVO.exe; fi
+}
+
 case "${1:-test}" in
     deps) deps ;;
     build) build ;;
     test) run_tests ;;
     example) example "$2" ;;
-    *) echo "usage: bash build.sh [deps|build|test|example NAME]" >&2; exit 2 ;;
+    start) start ;;
+    *) echo "usage: bash build.sh [deps|build|test|example NAME|start]" >&2; exit 2 ;;
 esac

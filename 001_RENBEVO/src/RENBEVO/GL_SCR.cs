@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using SpringCard.PCSC;
 
 namespace RENBEVO
@@ -57,5 +59,92 @@ namespace RENBEVO
         public static bool WebpageOnline;
         public static bool WebSocketPause;
         public static bool WaitGetreaderID;
+
+        public enum NIDErrorCodeG
+        {
+            NID_OK = 0,
+            NID_READER_ONLINE = 1,
+            NID_READER_BUSY = -1100,
+            NID_UNDEFINED_ERROR = ReturnCode.WA_AGENT_INTERNAL_ERROR,
+            NID_SET_AUTOREAD_OPTIONS_ERROR = ReturnCode.WX_AGENT_READ_OPTIONS_ERROR,
+            NID_READER_NOT_SELECTED = ReturnCode.WX_READER_SELECTION_ERROR,
+            FUNC_NOT_SUPPORT = ReturnCode.WX_AGENT_FUNCTION_NOT_SUPPORT
+        }
+
+        public enum passportErrorCode
+        {
+            ERR_CODE_NO_DEVICE_SELECTED = ReturnCode.WP_PASSPORT_READER_SELECTION_ERROR,
+            NID_Z_SYSTEMERROR = ReturnCode.WP_INTERNAL_ERROR,
+            ERR_CODE_FAIL_CHECK_SECURITY_PROTOCOL = ReturnCode.WP_DO_ACCESS_CONTROL_ERROR
+        }
+
+        /// <summary>
+        /// The GARSAVO readers among the PC/SC readers, told apart by name: a GARSAVO reader's
+        /// PC/SC name contains "GARSAVO", and a multi-slot one also contains "DUAL".
+        /// </summary>
+        public static class GarsaVo
+        {
+            public static string[] GetScardReaders()
+            {
+                AldaTo.SCardManager manager = new AldaTo.SCardManager();
+                try
+                {
+                    manager.EstablishContext(AldaTo.SCOPE.User);
+                    return manager.ListReaders() ?? new string[0];
+                }
+                catch (AldaTo.SCardException)
+                {
+                    return new string[0];
+                }
+                finally
+                {
+                    manager.ReleaseContext();
+                }
+            }
+
+            /// <summary>
+            /// Lists the GARSAVO readers for the chip and keeps the chosen one while it is
+            /// attached; otherwise the first ID reader (or the first reader) is chosen.
+            /// </summary>
+            public static void UpdateComboBoxCcidReaders()
+            {
+                List<string> readers = GetScardReaders().Where(name => name.ToUpper().Contains("GARSAVO")).ToList();
+                OBNENO.virtualUI.comboBoxCcidReaders = readers;
+                if (!readers.Contains(OBNENO.virtualUI.comboBoxCcidReaders_Text ?? ""))
+                    OBNENO.virtualUI.comboBoxCcidReaders_Text = readers.FirstOrDefault(bIsGarsavoIdReader) ?? readers.FirstOrDefault() ?? "";
+            }
+
+            public static bool IsGarsavoMultiSlotReader(string name)
+            {
+                return name.ToUpper().Contains("GARSAVO") && name.ToUpper().Contains("DUAL");
+            }
+
+            public static bool bIsGarsavoIdReader(string name)
+            {
+                return name.ToUpper().Contains("GARSAVO") && !IsGarsavoMultiSlotReader(name);
+            }
+
+            /// <summary>
+            /// The firmware version of the reader-control reader, "" when it does not answer.
+            /// </summary>
+            public static string GetMultiSlotFwMfrString(string name)
+            {
+                byte major = 0, minor = 0, build = 0;
+                try
+                {
+                    AldaTo.DalnoTroControl.RDR_OpenComm();
+                    AldaTo.DalnoTroControl.RDR_GetFirmwareVersion(ref major, ref minor, ref build);
+                    return major + "." + minor + "." + build;
+                }
+                catch (AldaTo.DalnoTroException)
+                {
+                    return "";
+                }
+                finally
+                {
+                    AldaTo.DalnoTroControl.RDR_CloseComm();
+                }
+            }
+        }
     }
 }
