@@ -55,25 +55,34 @@ example() {
     mono "$ROOT/examples/$1/bin/$CONFIG/net48/$1.exe"
 }
 
+# The libraries' tests and the agent's run in two processes, since the agent keeps threads that
+# watch the device file. Both run from the tests' folder, which is the agent's startup path there,
+# with a home of their own (settings, registry).
 run_tests() {
     build
-    local packages runner log
+    local bin="$ROOT/tests/bin/$CONFIG/net48" packages log rc=0 passed=0 failed=0 part line
     packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
-    runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-    log=$(mktemp)
-    local rc=0
+    cp -n "$packages"/xunit.runner.console/2.9.3/tools/net48/* "$bin/"
+    export HOME="$ROOT/tests/bin/home"
+    rm -rf "$HOME"
     agent_environment
-    xvfb-run -a mono "$runner" "$ROOT/tests/bin/$CONFIG/net48/Tests.dll" -noshadow 2>&1 | tee "$log" || rc=$?
-    # The runner closes with "Total: N, Errors: N, Failed: N, Skipped: N".
-    local line total errors failed
-    line=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" "$log" | tail -n 1)
+    log=$(mktemp)
+    for part in "-notrait Part=Agent" "-trait Part=Agent"; do
+        xvfb-run -a mono "$bin/xunit.console.exe" "$bin/Tests.dll" -noshadow -noappdomain $part 2>&1 | tee "$log" || rc=1
+        # The runner closes with "Total: N, Errors: N, Failed: N, Skipped: N".
+        line=$(grep -E "Total: [0-9]+" "$log" | tail -n 1 || true)
+        if [ -z "$line" ]; then failed=$((failed + 1)); rc=1; continue; fi
+        local total=0 errors=0 failures=0 skipped=0 field
+        for field in Total Errors Failed Skipped; do
+            local value
+            value=$(grep -oE "$field: [0-9]+" <<<"$line" | grep -oE "[0-9]+" || echo 0)
+            case $field in Total) total=$value ;; Errors) errors=$value ;; Failed) failures=$value ;; Skipped) skipped=$value ;; esac
+        done
+        passed=$((passed + total - failures - skipped))
+        failed=$((failed + failures + errors))
+    done
     rm -f "$log"
-    if [ -z "$line" ]; then echo "0 passed, 1 failed"; return 1; fi
-    total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line")
-    errors=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$line")
-    failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$line")
-    skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$line")
-    echo "$((total - failed - skipped)) passed, $((failed + errors)) failed"
+    echo "$passed passed, $failed failed"
     return $rc
 }
 

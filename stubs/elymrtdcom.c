@@ -27,6 +27,21 @@ static section_t *port_of(devices_t *d, const unsigned char *name)
     return best;
 }
 
+/* Each callback runs on a short-lived thread of its own, so the watching thread never enters the
+ * managed runtime, which would otherwise wait for it when the program ends. */
+static void *call(void *f)
+{
+    ((callback_t)f)();
+    return NULL;
+}
+
+static void raise_event(callback_t f)
+{
+    pthread_t thread;
+    if (!f || pthread_create(&thread, NULL, call, (void *)f)) return;
+    pthread_join(thread, NULL);
+}
+
 static void *watch(void *unused)
 {
     char names[MAX_SECTIONS][256];
@@ -42,8 +57,8 @@ static void *watch(void *unused)
             present[j] = now;
             if (first) continue;
             snprintf(current, sizeof current, "%s", s->name);
-            if (now) { if (on_auto_select) on_auto_select(); if (on_enter) on_enter(); }
-            else if (on_leave) on_leave();
+            if (now) { raise_event(on_auto_select); raise_event(on_enter); }
+            else raise_event(on_leave);
         }
         dev_free(d);
         usleep(200000);

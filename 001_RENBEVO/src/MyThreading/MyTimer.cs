@@ -6,7 +6,7 @@ namespace MyThreading
     /// <summary>
     /// Sends rising reading progress to the web page while a read runs: ReadingProgressE for an ID
     /// card until the reply is sent (GL_SCR.sendSuccess) or StopTimer, PPReadingProgressE for a
-    /// passport until StopProgressPassport. The progress stays below 100; the reply sends 100.
+    /// passport until StopProgressPassport, and neither once the reply has sent its 100.
     /// </summary>
     public class MyTimer
     {
@@ -16,7 +16,8 @@ namespace MyThreading
         public void StartThread()
         {
             cardRunning = true;
-            Run(() => cardRunning && !GL_SCR.sendSuccess, progress => GL_SCR.gl_serviceIDCard.OnCardLoadProgress(progress, 0));
+            GL_SCR.gl_serviceIDCard._Progress = 0;
+            Run(() => cardRunning && !GL_SCR.sendSuccess && GL_SCR.gl_serviceIDCard._Progress < 100, progress => GL_SCR.gl_serviceIDCard.OnCardLoadProgress(progress, 0));
         }
 
         public void StopTimer()
@@ -27,7 +28,8 @@ namespace MyThreading
         public void StartProgressPassport()
         {
             passportRunning = true;
-            Run(() => passportRunning, progress => GL_SCR.gl_serviceIDCard.OnCardLoadProgressPass(progress, 0));
+            GL_SCR.gl_serviceIDCard._Progress_PP = 0;
+            Run(() => passportRunning && GL_SCR.gl_serviceIDCard._Progress_PP < 100, progress => GL_SCR.gl_serviceIDCard.OnCardLoadProgressPass(progress, 0));
         }
 
         public void StopProgressPassport()

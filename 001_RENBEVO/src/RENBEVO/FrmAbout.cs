@@ -73,6 +73,7 @@ namespace RENBEVO
 
         private void InitializeComponent()
         {
+            Name = "FrmAbout";
             Text = Application.ProductName;
             ClientSize = new Size(360, 230);
             FormBorderStyle = FormBorderStyle.FixedSingle;
@@ -104,6 +105,9 @@ namespace RENBEVO
             notifyIcon.Text = Application.ProductName;
             notifyIcon.Visible = true;
             notifyIcon.DoubleClick += (sender, e) => { Show(); WindowState = FormWindowState.Normal; Activate(); };
+            // Passport replies go to the web page while this window, not the Inspection window, was
+            // the last one activated.
+            Activated += (sender, e) => GL_SCR.FormActive = Name;
             statusTimer.Interval = 500;
             statusTimer.Tick += (sender, e) => ShowStatus();
             statusTimer.Start();
