@@ -89,10 +89,10 @@ namespace Tests
             Expect("AgentStatusE");
         }
 
-        public JObject Send(object command, string reply)
+        public JObject Send(object command, string reply, int seconds = 10)
         {
             Send(command);
-            return Expect(reply);
+            return Expect(reply, seconds);
         }
 
         public void Send(object command)

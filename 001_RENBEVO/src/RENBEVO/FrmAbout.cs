@@ -214,8 +214,9 @@ namespace RENBEVO
                 {
                     WatchOnce();
                 }
-                catch (SCardException)
+                catch (Exception ex)
                 {
+                    if (GL_SCR.debugFlag) Console.WriteLine(ex);
                     Thread.Sleep(500);
                 }
             }
