@@ -1,132 +1,9 @@
 namespace webSocketBehavior
 {
     // The JSON messages sent to the web page. Each public field is a key the page reads; the
-    // constructor takes them in order.
+    // constructor takes them in order, Message and Status first.
 
-    /// <summary>AgentStatusE</summary>
-    public class d<T1, T2, T3>
-    {
-        public T1 Message;
-        public T2 Status;
-        public T3 AgentInfo;
-
-        public d(T1 message, T2 status, T3 agentInfo)
-        {
-            this.Message = message;
-            this.Status = status;
-            this.AgentInfo = agentInfo;
-        }
-    }
-
-    /// <summary>SetAgentModeR</summary>
-    public class f<T1, T2, T3>
-    {
-        public T1 Message;
-        public T2 Status;
-        public T3 AgentMode;
-
-        public f(T1 message, T2 status, T3 agentMode)
-        {
-            this.Message = message;
-            this.Status = status;
-            this.AgentMode = agentMode;
-        }
-    }
-
-    /// <summary>Get/SetAutoReadOptionsR</summary>
-    public class g<T1, T2, T3, T4, T5, T6, T7>
-    {
-        public T1 Message;
-        public T2 Status;
-        public T3 AutoRead;
-        public T4 IDNumberRead;
-        public T5 IDTextRead;
-        public T6 IDPhotoRead;
-        public T7 IDATextRead;
-
-        public g(T1 message, T2 status, T3 autoRead, T4 iDNumberRead, T5 iDTextRead, T6 iDPhotoRead, T7 iDATextRead)
-        {
-            this.Message = message;
-            this.Status = status;
-            this.AutoRead = autoRead;
-            this.IDNumberRead = iDNumberRead;
-            this.IDTextRead = iDTextRead;
-            this.IDPhotoRead = iDPhotoRead;
-            this.IDATextRead = iDATextRead;
-        }
-    }
-
-    /// <summary>Get/SetAutoReadOptionsR in Z mode</summary>
-    public class h<T1, T2, T3, T4, T5, T6, T7, T8>
-    {
-        public T1 Message;
-        public T2 Status;
-        public T3 AutoRead;
-        public T4 IDNumberRead;
-        public T5 IDTextRead;
-        public T6 IDPhotoRead;
-        public T7 IDSTextRead;
-        public T8 IDATextRead;
-
-        public h(T1 message, T2 status, T3 autoRead, T4 iDNumberRead, T5 iDTextRead, T6 iDPhotoRead, T7 iDSTextRead, T8 iDATextRead)
-        {
-            this.Message = message;
-            this.Status = status;
-            this.AutoRead = autoRead;
-            this.IDNumberRead = iDNumberRead;
-            this.IDTextRead = iDTextRead;
-            this.IDPhotoRead = iDPhotoRead;
-            this.IDSTextRead = iDSTextRead;
-            this.IDATextRead = iDATextRead;
-        }
-    }
-
-    /// <summary>GetReaderListR, GetPPReaderListR</summary>
-    public class j<T1, T2, T3>
-    {
-        public T1 Message;
-        public T2 Status;
-        public T3 ReaderList;
-
-        public j(T1 message, T2 status, T3 readerList)
-        {
-            this.Message = message;
-            this.Status = status;
-            this.ReaderList = readerList;
-        }
-    }
-
-    /// <summary>reader selection and card status events</summary>
-    public class k<T1, T2, T3>
-    {
-        public T1 Message;
-        public T2 Status;
-        public T3 ReaderName;
-
-        public k(T1 message, T2 status, T3 readerName)
-        {
-            this.Message = message;
-            this.Status = status;
-            this.ReaderName = readerName;
-        }
-    }
-
-    /// <summary>GetReaderInfoR, GetPPReaderInfoR</summary>
-    public class n<T1, T2, T3>
-    {
-        public T1 Message;
-        public T2 Status;
-        public T3 ReaderInfo;
-
-        public n(T1 message, T2 status, T3 readerInfo)
-        {
-            this.Message = message;
-            this.Status = status;
-            this.ReaderInfo = readerInfo;
-        }
-    }
-
-    /// <summary>replies with a status only</summary>
+    /// <summary>Replies with a status only; the base of the others</summary>
     public class o<T1, T2>
     {
         public T1 Message;
@@ -139,56 +16,137 @@ namespace webSocketBehavior
         }
     }
 
-    /// <summary>GetLicenseInfoR</summary>
-    public class p<T1, T2, T3>
+    /// <summary>AgentStatusE</summary>
+    public class d<T1, T2, T3> : o<T1, T2>
     {
-        public T1 Message;
-        public T2 Status;
+        public T3 AgentInfo;
+
+        public d(T1 message, T2 status, T3 agentInfo) : base(message, status)
+        {
+            this.AgentInfo = agentInfo;
+        }
+    }
+
+    /// <summary>SetAgentModeR</summary>
+    public class f<T1, T2, T3> : o<T1, T2>
+    {
+        public T3 AgentMode;
+
+        public f(T1 message, T2 status, T3 agentMode) : base(message, status)
+        {
+            this.AgentMode = agentMode;
+        }
+    }
+
+    /// <summary>Get/SetAutoReadOptionsR</summary>
+    public class g<T1, T2, T3, T4, T5, T6, T7> : o<T1, T2>
+    {
+        public T3 AutoRead;
+        public T4 IDNumberRead;
+        public T5 IDTextRead;
+        public T6 IDPhotoRead;
+        public T7 IDATextRead;
+
+        public g(T1 message, T2 status, T3 autoRead, T4 iDNumberRead, T5 iDTextRead, T6 iDPhotoRead, T7 iDATextRead) : base(message, status)
+        {
+            this.AutoRead = autoRead;
+            this.IDNumberRead = iDNumberRead;
+            this.IDTextRead = iDTextRead;
+            this.IDPhotoRead = iDPhotoRead;
+            this.IDATextRead = iDATextRead;
+        }
+    }
+
+    /// <summary>Get/SetAutoReadOptionsR in Z mode</summary>
+    public class h<T1, T2, T3, T4, T5, T6, T7, T8> : o<T1, T2>
+    {
+        public T3 AutoRead;
+        public T4 IDNumberRead;
+        public T5 IDTextRead;
+        public T6 IDPhotoRead;
+        public T7 IDSTextRead;
+        public T8 IDATextRead;
+
+        public h(T1 message, T2 status, T3 autoRead, T4 iDNumberRead, T5 iDTextRead, T6 iDPhotoRead, T7 iDSTextRead, T8 iDATextRead) : base(message, status)
+        {
+            this.AutoRead = autoRead;
+            this.IDNumberRead = iDNumberRead;
+            this.IDTextRead = iDTextRead;
+            this.IDPhotoRead = iDPhotoRead;
+            this.IDSTextRead = iDSTextRead;
+            this.IDATextRead = iDATextRead;
+        }
+    }
+
+    /// <summary>GetReaderListR, GetPPReaderListR</summary>
+    public class j<T1, T2, T3> : o<T1, T2>
+    {
+        public T3 ReaderList;
+
+        public j(T1 message, T2 status, T3 readerList) : base(message, status)
+        {
+            this.ReaderList = readerList;
+        }
+    }
+
+    /// <summary>reader selection and card status events</summary>
+    public class k<T1, T2, T3> : o<T1, T2>
+    {
+        public T3 ReaderName;
+
+        public k(T1 message, T2 status, T3 readerName) : base(message, status)
+        {
+            this.ReaderName = readerName;
+        }
+    }
+
+    /// <summary>GetReaderInfoR, GetPPReaderInfoR</summary>
+    public class n<T1, T2, T3> : o<T1, T2>
+    {
+        public T3 ReaderInfo;
+
+        public n(T1 message, T2 status, T3 readerInfo) : base(message, status)
+        {
+            this.ReaderInfo = readerInfo;
+        }
+    }
+
+    /// <summary>GetLicenseInfoR</summary>
+    public class p<T1, T2, T3> : o<T1, T2>
+    {
         public T3 LicenseInfo;
 
-        public p(T1 message, T2 status, T3 licenseInfo)
+        public p(T1 message, T2 status, T3 licenseInfo) : base(message, status)
         {
-            this.Message = message;
-            this.Status = status;
             this.LicenseInfo = licenseInfo;
         }
     }
 
     /// <summary>GetSoftwareInfoR</summary>
-    public class q<T1, T2, T3>
+    public class q<T1, T2, T3> : o<T1, T2>
     {
-        public T1 Message;
-        public T2 Status;
         public T3 SoftwareInfo;
 
-        public q(T1 message, T2 status, T3 softwareInfo)
+        public q(T1 message, T2 status, T3 softwareInfo) : base(message, status)
         {
-            this.Message = message;
-            this.Status = status;
             this.SoftwareInfo = softwareInfo;
         }
     }
 
     /// <summary>GetReaderIDR, GetPPReaderIDR</summary>
-    public class r<T1, T2, T3>
+    public class r<T1, T2, T3> : o<T1, T2>
     {
-        public T1 Message;
-        public T2 Status;
         public T3 ReaderID;
 
-        public r(T1 message, T2 status, T3 readerID)
+        public r(T1 message, T2 status, T3 readerID) : base(message, status)
         {
-            this.Message = message;
-            this.Status = status;
             this.ReaderID = readerID;
         }
     }
 
     /// <summary>Get/SetAutoReadPPOptionsR</summary>
-    public class t<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11>
+    public class t<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11> : o<T1, T2>
     {
-        public T1 Message;
-        public T2 Status;
         public T3 AutoRead;
         public T4 eMRZRead;
         public T5 FacePhotoRead;
@@ -199,10 +157,8 @@ namespace webSocketBehavior
         public T10 ActiveAuth;
         public T11 ApduType;
 
-        public t(T1 message, T2 status, T3 autoRead, T4 eMRZRead, T5 facePhotoRead, T6 extraDataRead, T7 accessControl, T8 passiveAuth, T9 chipAuth, T10 activeAuth, T11 apduType)
+        public t(T1 message, T2 status, T3 autoRead, T4 eMRZRead, T5 facePhotoRead, T6 extraDataRead, T7 accessControl, T8 passiveAuth, T9 chipAuth, T10 activeAuth, T11 apduType) : base(message, status)
         {
-            this.Message = message;
-            this.Status = status;
             this.AutoRead = autoRead;
             this.eMRZRead = eMRZRead;
             this.FacePhotoRead = facePhotoRead;
@@ -216,34 +172,26 @@ namespace webSocketBehavior
     }
 
     /// <summary>ReadingProgressE, PPReadingProgressE</summary>
-    public class u<T1, T2, T3>
+    public class u<T1, T2, T3> : o<T1, T2>
     {
-        public T1 Message;
-        public T2 Status;
         public T3 Progress;
 
-        public u(T1 message, T2 status, T3 progress)
+        public u(T1 message, T2 status, T3 progress) : base(message, status)
         {
-            this.Message = message;
-            this.Status = status;
             this.Progress = progress;
         }
     }
 
     /// <summary>ReadIDCardR, AutoReadIDCardE</summary>
-    public class v<T1, T2, T3, T4, T5, T6>
+    public class v<T1, T2, T3, T4, T5, T6> : o<T1, T2>
     {
-        public T1 Message;
-        public T2 Status;
         public T3 IDNumber;
         public T4 IDText;
         public T5 IDAText;
         public T6 IDPhoto;
 
-        public v(T1 message, T2 status, T3 iDNumber, T4 iDText, T5 iDAText, T6 iDPhoto)
+        public v(T1 message, T2 status, T3 iDNumber, T4 iDText, T5 iDAText, T6 iDPhoto) : base(message, status)
         {
-            this.Message = message;
-            this.Status = status;
             this.IDNumber = iDNumber;
             this.IDText = iDText;
             this.IDAText = iDAText;
@@ -252,20 +200,16 @@ namespace webSocketBehavior
     }
 
     /// <summary>ReadIDCardR, AutoReadIDCardE in Z mode</summary>
-    public class z<T1, T2, T3, T4, T5, T6, T7>
+    public class z<T1, T2, T3, T4, T5, T6, T7> : o<T1, T2>
     {
-        public T1 Message;
-        public T2 Status;
         public T3 IDNumber;
         public T4 IDText;
         public T5 IDAText;
         public T6 IDSText;
         public T7 IDPhoto;
 
-        public z(T1 message, T2 status, T3 iDNumber, T4 iDText, T5 iDAText, T6 iDSText, T7 iDPhoto)
+        public z(T1 message, T2 status, T3 iDNumber, T4 iDText, T5 iDAText, T6 iDSText, T7 iDPhoto) : base(message, status)
         {
-            this.Message = message;
-            this.Status = status;
             this.IDNumber = iDNumber;
             this.IDText = iDText;
             this.IDAText = iDAText;
@@ -275,10 +219,8 @@ namespace webSocketBehavior
     }
 
     /// <summary>ReadPassportR, AutoReadPassportE</summary>
-    public class aa<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15>
+    public class aa<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15> : o<T1, T2>
     {
-        public T1 Message;
-        public T2 Status;
         public T3 MRZ;
         public T4 PPText;
         public T5 MRZCheckDigit;
@@ -293,10 +235,8 @@ namespace webSocketBehavior
         public T14 DG16;
         public T15 FacePhoto;
 
-        public aa(T1 message, T2 status, T3 mRZ, T4 pPText, T5 mRZCheckDigit, T6 accessControl, T7 passiveAuth, T8 chipAuth, T9 activeAuth, T10 eMRZ, T11 dG11, T12 dG12, T13 dG13, T14 dG16, T15 facePhoto)
+        public aa(T1 message, T2 status, T3 mRZ, T4 pPText, T5 mRZCheckDigit, T6 accessControl, T7 passiveAuth, T8 chipAuth, T9 activeAuth, T10 eMRZ, T11 dG11, T12 dG12, T13 dG13, T14 dG16, T15 facePhoto) : base(message, status)
         {
-            this.Message = message;
-            this.Status = status;
             this.MRZ = mRZ;
             this.PPText = pPText;
             this.MRZCheckDigit = mRZCheckDigit;
