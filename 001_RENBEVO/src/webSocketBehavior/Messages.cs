@@ -6,7 +6,9 @@ namespace webSocketBehavior
     /// <summary>Replies with a status only; the base of the others</summary>
     public class o<T1, T2>
     {
+        [Newtonsoft.Json.JsonProperty(Order = -3)]
         public T1 Message;
+        [Newtonsoft.Json.JsonProperty(Order = -2)]
         public T2 Status;
 
         public o(T1 message, T2 status)
