@@ -40,7 +40,7 @@ class Program
 
         foreach (string reader in manager.ListReaders())
         {
-            if (reader.Contains("GARSAVO"))
+            if (reader.Contains("GARSAVO Dual"))
                 Console.WriteLine(reader + ": card reached on antenna " + new DalnoTroAntennaSelect(manager).select(serial, reader));
         }
         manager.ReleaseContext();
