@@ -172,6 +172,41 @@ namespace Tests
         }
 
         [Fact]
+        public void PaceOpensTheChipWithTheCan()
+        {
+            using (Page page = new Page())
+            {
+                page.Send(new { Command = "SetAutoReadPPOptions", AutoRead = false, AccessControl = 2 }, "SetAutoReadPPOptionsR");
+                page.Send(new { Command = "SelectPPReader", ReaderName = "COM7" }, "SelectPPReaderR");
+                virtualUI.PasswordTypeCAN = true;
+                virtualUI.textBoxDefaultCAN = "123456";
+                virtualUI.SaveOptionToini();
+                JObject read = page.Send(new { Command = "ReadPassport", eMRZRead = true, AccessControl = 2 }, "ReadPassportR");
+                Assert.Equal(0, (int)read["Status"]);
+                Assert.Equal((int)PRITATIA.ACCESSTYPE.PACE, (int)read["AccessControl"]);
+                virtualUI.textBoxDefaultCAN = "654321";
+                virtualUI.SaveOptionToini();
+                Assert.Equal(ReturnCode.WP_DO_PACE_ERROR, (int)page.Send(new { Command = "ReadPassport", AccessControl = 2 }, "ReadPassportR")["Status"]);
+                virtualUI.PasswordTypeCAN = false;
+                virtualUI.SaveOptionToini();
+            }
+        }
+
+        [Fact]
+        public void GarsavoReadersAreToldApartByName()
+        {
+            Assert.True(GL_SCR.GarsaVo.IsGarsavoMultiSlotReader("GARSAVO Dual Interface Reader 0"));
+            Assert.False(GL_SCR.GarsaVo.bIsGarsavoIdReader("GARSAVO Dual Interface Reader 0"));
+            Assert.True(GL_SCR.GarsaVo.bIsGarsavoIdReader("GARSAVO ePassport Chip Interface 0"));
+            Assert.False(GL_SCR.GarsaVo.bIsGarsavoIdReader("Identiv uTrust 2700 R Smart Card Reader 0"));
+            Assert.Equal("2.1.7", GL_SCR.GarsaVo.GetMultiSlotFwMfrString("GARSAVO Dual Interface Reader 0"));
+            virtualUI.comboBoxCcidReaders_Text = "";
+            GL_SCR.GarsaVo.UpdateComboBoxCcidReaders();
+            Assert.Equal(new[] { "GARSAVO Dual Interface Reader 0", "GARSAVO ePassport Chip Interface 0" }, virtualUI.comboBoxCcidReaders);
+            Assert.Equal("GARSAVO ePassport Chip Interface 0", virtualUI.comboBoxCcidReaders_Text);
+        }
+
+        [Fact]
         public void HandlersShrugOffHarmlessMistakes()
         {
             using (Page page = new Page())
