@@ -14,7 +14,6 @@ static struct {
     char reader[256];       /* PC/SC reader of the connected chip, "" when none */
     int access;             /* 0 none, 1 BAC, 2 PACE */
     int mrz_raw;
-    uint32_t apdu_format;
     unsigned char *dg1, *dg2;
     uint32_t dg1_len, dg2_len;
     int dv_set, terminal_set;
@@ -550,7 +549,8 @@ BOOL32 externalTerminalAuthentication(const unsigned char *signature, uint32_t l
     return ok;
 }
 
-void setApduFormat(uint32_t type) { chip.apdu_format = type; }
+/* The stand-in answers every APDU format alike. */
+void setApduFormat(uint32_t type) { }
 
 /* Country names from the [countries] section: "CODE = Name". The code comes as three bytes. */
 void getCountryNameL(const unsigned char *code, uint16_t *data, uint32_t *len)

@@ -14,7 +14,6 @@
 typedef void (*callback_t)(void);
 static callback_t on_enter, on_leave, on_auto_select;
 static char current[256];
-static int auto_read;
 static int watching;
 
 static section_t *port_of(devices_t *d, const unsigned char *name)
@@ -78,7 +77,8 @@ void setCardEnterCallback(callback_t f) { on_enter = f; start_watching(); }
 void setCardLeaveCallback(callback_t f) { on_leave = f; start_watching(); }
 void setAutoPPSelectCallback(callback_t f) { on_auto_select = f; start_watching(); }
 
-void ely_setAutoReadPassport(int32_t on) { auto_read = on != 0; }
+/* The stand-in raises its events whatever the setting; the agent decides on auto read. */
+void ely_setAutoReadPassport(int32_t on) { }
 
 void ely_getSoftwareinfo(char *info) { strcpy(info, "ElyMRTDCom device stand-in 1.0"); }
 

@@ -93,7 +93,7 @@ namespace OBNENO
             virtualUI.str_MrzCheckDigit = string.Join("#", new[] { parser.IsCheckDigitOfDocNumValid(), parser.IsCheckDigitOfDobValid(), parser.IsCheckDigitOfDoeValid(), parser.IsCheckDigitOfOverAllMrzValid() }.Select(valid => valid ? "1" : "0"));
 
             if (chip == null) InitPassport();
-            if (!GL_SCR.GarsaVo.GetScardReaders().Contains(virtualUI.comboBoxCcidReaders_Text ?? "")) GL_SCR.GarsaVo.UpdateComboBoxCcidReaders();
+            GL_SCR.GarsaVo.UpdateComboBoxCcidReaders();
             if (chip.connect(virtualUI.comboBoxCcidReaders_Text) != 0) return ReturnCode.WP_CONNECTION_ERROR;
             try
             {

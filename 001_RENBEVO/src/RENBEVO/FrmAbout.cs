@@ -30,6 +30,7 @@ namespace RENBEVO
         private readonly System.Windows.Forms.Timer statusTimer = new System.Windows.Forms.Timer();
         private WebSocketServer webSocketServer;
         private bool webSocketFailed;
+        private nint shownIcon;
         private volatile bool closing;
         private SCardManager cardWatcher;
         private SCARD_READERSTATE[] watchedStates = new SCARD_READERSTATE[0];
@@ -198,6 +199,8 @@ namespace RENBEVO
             else if (webSocketFailed) { icon = Utility.Error_32x32; lbStatus.Text = "WebSocket could not start on port " + GL_SCR.glport; }
             else if (GL_SCR.WebpageOnline) { icon = Utility.Online_32x32; lbStatus.Text = "Web page connected"; }
             else { icon = Utility.Normal_32x32; lbStatus.Text = "Ready: ws://127.0.0.1:" + GL_SCR.glport + GL_SCR.glpath; }
+            if (icon == shownIcon) return;
+            shownIcon = icon;
             notifyIcon.Icon = Icon.FromHandle(icon);
         }
 
