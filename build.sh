@@ -32,7 +32,7 @@ stub() {
 
 install_stub() {
     local dir=$1 name
-    cp "$ROOT/stubs/bin/libdevices.so" "$dir/"
+    cp --remove-destination "$ROOT/stubs/bin/libdevices.so" "$dir/"
     for name in $STUB_NAMES; do ln -sf libdevices.so "$dir/lib$name.so"; done
 }
 
