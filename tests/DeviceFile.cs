@@ -21,9 +21,12 @@ namespace Tests
             Environment.SetEnvironmentVariable("RENBEVO_DEVICE_FILE", Path);
         }
 
+        // Written beside and moved over, so the stand-in never reads a half-written file.
         public void Write(string text)
         {
-            File.WriteAllText(Path, text);
+            string next = Path + ".new";
+            File.WriteAllText(next, text);
+            if (File.Exists(Path)) File.Replace(next, Path, null); else File.Move(next, Path);
         }
 
         public void Dispose()
