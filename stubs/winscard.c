@@ -1,5 +1,6 @@
 /* Stand-in for WinSCard.dll, the PC/SC service: the readers are the [pcsc NAME] sections of the
- * device file. Handles are 32-bit values; DWORDs are 32 bits, as the C# declarations marshal. */
+ * device file. Handles are 32-bit values handed out pointer-sized, as SCARDCONTEXT and SCARDHANDLE
+ * are; DWORDs are 32 bits, as the C# declarations marshal. */
 #include "devices.h"
 #include <stdio.h>
 #include <stdlib.h>
@@ -94,7 +95,7 @@ static int32_t check_card(uint32_t hCard, devices_t **d, section_t **reader)
     return SCARD_S_SUCCESS;
 }
 
-int32_t SCardEstablishContext(uint32_t scope, void *r1, void *r2, uint32_t *phContext)
+int32_t SCardEstablishContext(uint32_t scope, void *r1, void *r2, uintptr_t *phContext)
 {
     pthread_mutex_lock(&dev_lock);
     int i;
@@ -139,7 +140,7 @@ int32_t SCardListReaders(uint32_t hContext, const char *groups, char *readers, u
     return SCARD_S_SUCCESS;
 }
 
-int32_t SCardConnect(uint32_t hContext, const char *reader, uint32_t share, uint32_t protocols, uint32_t *phCard, uint32_t *pdwActiveProtocol)
+int32_t SCardConnect(uint32_t hContext, const char *reader, uint32_t share, uint32_t protocols, uintptr_t *phCard, uint32_t *pdwActiveProtocol)
 {
     if (context_index(hContext) < 0) return SCARD_E_INVALID_HANDLE;
     pthread_mutex_lock(&dev_lock);
@@ -195,6 +196,10 @@ int32_t SCardStatus(uint32_t hCard, void *mszReaders, uint32_t *pcchReaderLen, u
     section_t *reader;
     int32_t rc = check_card(hCard, &d, &reader);
     if (rc != SCARD_S_SUCCESS) return rc;
+    unsigned char atr[64];
+    int len = card_atr(reader, atr);
+    /* *pcbAtrLen is the room in pbAtr */
+    if (pbAtr && *pcbAtrLen < (uint32_t)len) { dev_free(d); return SCARD_E_INSUFFICIENT_BUFFER; }
     int i = card_index(hCard);
     /* the reader name as a UTF-16 multi-string: name, NUL, NUL */
     uint32_t n = (uint32_t)strlen(cards[i].reader) + 2;
@@ -208,8 +213,6 @@ int32_t SCardStatus(uint32_t hCard, void *mszReaders, uint32_t *pcchReaderLen, u
     *pcchReaderLen = n;
     *pdwState = SCARD_SPECIFIC;
     *pdwProtocol = cards[i].protocol;
-    unsigned char atr[64];
-    int len = card_atr(reader, atr);
     if (pbAtr) memcpy(pbAtr, atr, len);
     *pcbAtrLen = len;
     dev_free(d);

@@ -140,6 +140,21 @@ namespace Tests
                 Assert.Equal(DalnoTroAntennaSelect.ANTENNA.FRONT, new DalnoTroAntennaSelect(Manager()).select(Serial, "GARSAVO Reader"));
                 file.Write(Readers(1, "front", 0));
                 Assert.Equal(DalnoTroAntennaSelect.ANTENNA.NONE, new DalnoTroAntennaSelect(Manager()).select(Serial, "GARSAVO Reader"));
+
+                const string other = "GS0000000000000000000000000000C3";
+                file.Write(Readers(1) + "[pcsc Reader C]\nserial = " + other + "\n");
+                byte[] block = new byte[128];
+                block[127] = 0x5A;
+                DalnoTroControl.RDR_OpenComm(other);
+                DalnoTroControl.RDR_SetDynamicRFParams(block);
+                DalnoTroControl.RDR_CloseComm();
+                DalnoTroAntennaSelect select = new DalnoTroAntennaSelect(Manager());
+                select.select(Serial, "GARSAVO Reader");
+                select.select(other, "Reader C");
+                DalnoTroControl.RDR_OpenComm(other);
+                block = DalnoTroControl.RDR_GetDynamicRFParams();
+                DalnoTroControl.RDR_CloseComm();
+                Assert.Equal(0x5A, block[127]);
             }
         }
 

@@ -6,7 +6,8 @@ namespace AldaTo
     /// <summary>
     /// Chooses between the back and front antenna of one reader by switching to each in turn and
     /// testing for a card over PC/SC. An instance keeps its first read of the reader's dynamic RF
-    /// parameters, and every later write changes only its own bytes in that cached copy.
+    /// parameters until it selects for another reader, and every later write changes only its own
+    /// bytes in that cached copy.
     /// </summary>
     public class DalnoTroAntennaSelect
     {
@@ -54,6 +55,7 @@ namespace AldaTo
             // means neither did, and the reader is then left on the front antenna with polling
             // running. The finally block closes the native link on every path, including early
             // returns and exceptions.
+            if (reader_sn != this._reader_sn) this._abyTmpRFParam = null;
             this._reader_sn       = reader_sn;
             this._pcsc_reader_name = pcsc_reader_name;
 

@@ -106,7 +106,7 @@ namespace AldaTo
 
             UInt32 dwState, dwProto;
             m_nLastError = WinSCardNative.SCardStatus(
-                m_hCard, out lpReaders, ref dwLen, out dwState, out dwProto, pbAtr, out dwAtrLen);
+                m_hCard, out lpReaders, ref dwLen, out dwState, out dwProto, pbAtr, ref dwAtrLen);
             if (m_nLastError == (int)WinSCardNative.SCARD_S_SUCCESS)
             {
                 State = (STATE)dwState;

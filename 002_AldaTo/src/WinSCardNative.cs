@@ -34,7 +34,7 @@ namespace AldaTo
         public static extern int SCardListReaders(
             IntPtr hContext,
             string mszGroups,
-            [MarshalAs( UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPWStr)] byte[] mszReaders,
+            [MarshalAs( UnmanagedType.LPArray)] byte[] mszReaders,
             ref int pcchReaders
             );
 
@@ -77,7 +77,7 @@ namespace AldaTo
             [Out] out uint pdwState,
             [Out] out uint pdwProtocol,
             byte[] pbAtr,
-            [Out] out uint pbcAtrLen
+            ref uint pbcAtrLen
             );
 
         /// <summary>
