@@ -123,6 +123,10 @@ namespace Tests
             Assert.Equal("Thailand", table.NationalitybyCode("THA").Name);
             Assert.Null(table.NationalitybyCode("tha"));
             Assert.Null(table.NationalitybyCode("XXX"));
+            Assert.Equal("Dominica", table.NationalitybyCode("DMA").Name);
+            Assert.Equal("British Virgin Islands", table.NationalitybyCode("VGB").Name);
+            foreach (string code in new[] { "COD", "ZWE" })
+                Assert.DoesNotContain("?", table.NationalitybyCode(code).ArabicName);
         }
     }
 }

@@ -55,6 +55,7 @@ namespace Tests
             Assert.Equal("ID", parser.DocumentType());
             Assert.Equal("CHRISTIANE NI", parser.FirstName());
             Assert.True(parser.IsCheckDigitOfDocNumValid() && parser.IsCheckDigitOfDobValid());
+            Assert.StartsWith("0506932020438" + "2906209", parser.GetMrzPwd());
         }
 
         [Fact]
@@ -66,6 +67,9 @@ namespace Tests
             Assert.True(parser.IsCheckDigitOfDocNumValid());
             Assert.EndsWith("01020105", Chip.getEmrtdTestPdo());
             Assert.False(new SeldeLor.CyviraMrzParser().Parse(null));
+            Assert.EndsWith("0106", Chip.getEmrtdTestPdo());
+            Assert.False(parser.Parse("P<UTOERIKSSON<<ANNA<MARIA<<<<<<<<<<<<<<<<<<<\r\nL898902C36UTO7408122F12041"));
+            Assert.False(parser.Parse("I<UTOD231458907<<<<<<<<<\r\n7408122F1204159UTO<<<<<<<\r\nERIKSSON<<ANNA"));
             Assert.EndsWith("0106", Chip.getEmrtdTestPdo());
         }
 
@@ -129,6 +133,7 @@ namespace Tests
                 Assert.Equal(new byte[] { 0x0A, 0x0B, 0x0C }, templates[0].Data);
                 Assert.Equal(new byte[] { 0x0D }, templates[1].Data);
                 Assert.Empty(chip.getIrisBiometricsTemplates());
+                Assert.Equal(SeldeLor.BiometricSubtypes.LEFT | SeldeLor.BiometricSubtypes.THUMB, (SeldeLor.BiometricSubtypes)0x06);
             }
         }
 

@@ -88,7 +88,7 @@ namespace SeldeLor
             {
                 string documentNumberCheckDigit;
                 String documentNumber;
-                if (line1.Length > 14 && line2.Length > 14)
+                if (line1.Length > 29 && line2.Length > 29)
                 {
                     // Uses line1 positions 5-13 when the parsed number has fewer than 9
                     // characters.
@@ -111,15 +111,15 @@ namespace SeldeLor
             {
                 if (isNIDMRZDetected())
                 {
-                    // Built from parsed values rather than raw substrings.
-                    mrzPwd = (this.DocumentNumber() + this.DocumentNumberCheckDigit() + this.DateOfBirth().ToString() + this.DateOfBirthCheckDigit() + this.ExpiryDate() + this.ExpiryDateCheckDigit());
+                    // Built from parsed values rather than raw substrings, the dates as YYMMDD.
+                    mrzPwd = (this.DocumentNumber() + this.DocumentNumberCheckDigit() + this.DateOfBirth().ToString("yyMMdd") + this.DateOfBirthCheckDigit() + this.ExpiryDate().ToString("yyMMdd") + this.ExpiryDateCheckDigit());
                     checksumOfOverAllMrz = SeldeLor.calculateChecksum(line1+line2);
                     checksumOfDoc = SeldeLor.calculateChecksum(line2.Substring(0, 13));
                     checksumOfDob = SeldeLor.calculateChecksum(line2.Substring(27, 7));
                     // This branch never checks expiry, so the flag is always set to passed.
                     checksumOfDoe = true;
 
-                } else if (line2.Length > 27)
+                } else if (line2.Length > (line1.StartsWith("P") ? 43 : 35))
                 {
                     String strDocNumField;
                     if (line1.StartsWith("P"))
@@ -147,9 +147,10 @@ namespace SeldeLor
             } else if (line1.Length > 29)
             {
                 // Single line: the key is characters 1-28, and the whole line is checked as one
-                // field.
+                // field. It holds no separate number, birth or expiry check, so those pass.
                 mrzPwd = line1.Substring(1, 28);
                 checksumOfOverAllMrz = SeldeLor.calculateChecksum(line1);
+                checksumOfDoc = checksumOfDob = checksumOfDoe = true;
             }
         }
 
@@ -194,12 +195,13 @@ namespace SeldeLor
         }
         /// <summary>
         /// Returns false on null input after recording a format failure. The flags and mrzPwd are
-        /// not cleared here, so on a later call a branch that skips a flag leaves that flag's value
-        /// from the earlier parse.
+        /// cleared first, so nothing is kept from an earlier parse.
         /// </summary>
         public bool Parse(String mrzLines)
         {
             m_mrzLines = mrzLines;
+            mrzPwd = "";
+            checksumOfOverAllMrz = checksumOfOptionalData = checksumOfDoc = checksumOfDob = checksumOfDoe = false;
 
             if (m_mrzLines == null)
             {

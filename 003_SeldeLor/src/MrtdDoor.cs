@@ -503,20 +503,20 @@ namespace SeldeLor
         NO_INFO = 0,    // Not indicated in the BDB
         /// <summary>
         /// RIGHT and LEFT use their own bits and can be combined with a finger value, e.g. RIGHT |
-        /// THUMB = 0x101.
+        /// THUMB = 0b101.
         /// </summary>
-        RIGHT = 0x01,
-        LEFT = 0x10,
-        THUMB = 0x100,
-        POINTER_FINGER = 0x1000,
+        RIGHT = 0b01,
+        LEFT = 0b10,
+        THUMB = 0b100,
+        POINTER_FINGER = 0b1000,
         /// <summary>
-        /// These values are not independent bits: MIDDLE_FINGER (0x1100) equals THUMB |
-        /// POINTER_FINGER and LITTLE_FINGER (0x10100) equals RING_FINGER | THUMB. A combined value
+        /// These values are not independent bits: MIDDLE_FINGER (0b1100) equals THUMB |
+        /// POINTER_FINGER and LITTLE_FINGER (0b10100) equals RING_FINGER | THUMB. A combined value
         /// therefore cannot be split back into single fingers.
         /// </summary>
-        MIDDLE_FINGER = 0x1100,
-        RING_FINGER = 0x10000,
-        LITTLE_FINGER = 0x10100,
+        MIDDLE_FINGER = 0b1100,
+        RING_FINGER = 0b10000,
+        LITTLE_FINGER = 0b10100,
     }
 
     /// <summary>

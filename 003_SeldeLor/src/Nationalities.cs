@@ -260,7 +260,7 @@ namespace SeldeLor
     {
         ""Code"":""COD"",
         ""Name"":""Democratic Republic of Congo"",
-        ""ArabicName"":""??????? ??????? ???????????"",
+        ""ArabicName"":""جمهورية الكونغو الديمقراطية"",
         ""TelCode"":416
     },
     {
@@ -355,7 +355,7 @@ namespace SeldeLor
     },
     {
         ""Code"":""DMA"",
-        ""Name"":""Aldmanakan"",
+        ""Name"":""Dominica"",
         ""ArabicName"":""الدمنيكان"",
         ""TelCode"":1767
     },
@@ -1273,9 +1273,9 @@ namespace SeldeLor
     },
     {
         ""Code"":""VGB"",
-        ""Name"":""US Virgin Islands"",
+        ""Name"":""British Virgin Islands"",
         ""ArabicName"":""جزر فرجين"",
-        ""TelCode"":340
+        ""TelCode"":284
     },
     {
         ""Code"":""VNM"",
@@ -1322,13 +1322,13 @@ namespace SeldeLor
     {
         ""Code"":""ZWE"",
         ""Name"":""Zimbabwe ZWE"",
-        ""ArabicName"":""????????"",
+        ""ArabicName"":""زيمبابوى"",
         ""TelCode"":263
     },
     {
         ""Code"":""UTO"",
         ""Name"":""Utopia"",
-        ""ArabicName"":""????????"",
+        ""ArabicName"":""يوتوبيا"",
         ""TelCode"":000
     }
 ]";

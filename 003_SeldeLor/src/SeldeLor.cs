@@ -174,14 +174,16 @@ namespace SeldeLor
         /// <summary>
         /// phContext must point to writable memory where the context handle is written.
         /// </summary>
-        [DllImport(ScDlLibraryName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "SCardEstablishContext")]
+        [DllImport(ScDlLibraryName, CallingConvention = CallingConvention.Winapi, EntryPoint = "SCardEstablishContext")]
         extern static internal int _SCardEstablishContext(uint dwScope, IntPtr nNotUsed1, IntPtr nNotUsed2, IntPtr phContext);
+        [DllImport(ScDlLibraryName, CallingConvention = CallingConvention.Winapi, EntryPoint = "SCardReleaseContext")]
+        extern static internal int _SCardReleaseContext(IntPtr hContext);
         /// <summary>
         /// Called twice by ListReaders: first with a zero buffer to get the length, then with a
         /// buffer of that length.
         /// </summary>
-        [DllImport(ScDlLibraryName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "SCardListReaders")]
-        extern static internal int _SCardListReaders(UInt32 hContext, IntPtr nNotUsed1, IntPtr mszReaders, ref UInt32 pcchReaders);
+        [DllImport(ScDlLibraryName, CallingConvention = CallingConvention.Winapi, EntryPoint = "SCardListReaders")]
+        extern static internal int _SCardListReaders(IntPtr hContext, IntPtr nNotUsed1, IntPtr mszReaders, ref UInt32 pcchReaders);
         [DllImport(ElyMrtdLibraryName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "connect")]
         extern static internal int _connect(string reader_name);
         /// <summary>
@@ -547,9 +549,9 @@ namespace SeldeLor
 
         /// <summary>
         /// Context handle from the most recent EstablishContext call. It is used by ListReaders
-        /// only.
+        /// only, which releases it.
         /// </summary>
-        private uint m_hContext;
+        private IntPtr m_hContext;
         /// <summary>
         /// Last WinSCard result code, overwritten by every context or list call.
         /// </summary>
@@ -727,9 +729,8 @@ namespace SeldeLor
                 if (m_nLastError != 0)
                     throw new SCardException("SCardEstablishContext error: " + m_nLastError, m_nLastError);
 
-                // The handle is read back as a 32-bit value to match the uint field it is stored
-                // in.
-                m_hContext = (uint)Marshal.ReadInt32(phContext);
+                // The handle is pointer-sized, as SCARDCONTEXT is.
+                m_hContext = Marshal.ReadIntPtr(phContext);
             }
             catch
             {
@@ -753,7 +754,7 @@ namespace SeldeLor
             uint pcchReaders = 0;
             IntPtr pmszReaders = IntPtr.Zero;
             // Every call establishes a new user-scope context and overwrites m_hContext, which
-            // both SCardListReaders calls then use.
+            // both SCardListReaders calls then use, and releases it at the end.
             EstablishContext(SCOPE.User);
 
             // The first call passes a zero buffer pointer so that WinSCard only writes the needed
@@ -761,7 +762,10 @@ namespace SeldeLor
             m_nLastError = _SCardListReaders(m_hContext, IntPtr.Zero, pmszReaders, ref pcchReaders);
 
             if (m_nLastError != 0)
+            {
+                _SCardReleaseContext(m_hContext);
                 throw new SCardException("SCardListReaders error: ", (long)m_nLastError);
+            }
 
             try
             {
@@ -791,6 +795,7 @@ namespace SeldeLor
             finally
             {
                 Marshal.FreeHGlobal(pmszReaders);
+                _SCardReleaseContext(m_hContext);
             }
 
             // Stays null if the second SCardListReaders call returns a non-zero code, since that
