@@ -1,7 +1,6 @@
 /* Stand-in for ElyMRTDCom.dll, the passport reader library: the readers are the [passport PORT]
  * sections of the device file. A thread of its own raises the registered callbacks when the file
- * shows a passport arrive (auto-select, then enter) or leave. Port names come as bytes without a
- * terminating zero, so they are matched against the known ports, the longest first. */
+ * shows a passport arrive (auto-select, then enter) or leave. Port names come as C strings. */
 #include "devices.h"
 #include <stdio.h>
 #include <string.h>
@@ -18,12 +17,7 @@ static int watching;
 
 static section_t *port_of(devices_t *d, const unsigned char *name)
 {
-    section_t *best = NULL, *s;
-    for (int i = 0; name && (s = dev_nth(d, "passport", i)) != NULL; i++) {
-        size_t len = strlen(s->name);
-        if (!memcmp(name, s->name, len) && (!best || len > strlen(best->name))) best = s;
-    }
-    return best;
+    return dev_find(d, "passport", (const char *)name);
 }
 
 /* Each callback runs on a short-lived thread of its own, so the watching thread never enters the

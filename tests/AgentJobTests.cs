@@ -40,8 +40,8 @@ namespace Tests
             Program.Main(new[] { "/addini" });
             IniFile file = new IniFile(ini);
             Assert.Equal(Utility.GetProductname() + " " + Utility.GetProductVersion(), file.IniReadValue("Header", "AppName"));
-            Assert.StartsWith("http://", file.IniReadValue("LinkServer", "URL_UpdateIni"));
-            Assert.StartsWith("http://", file.IniReadValue("LinkServer", "URL_UpdateSetup"));
+            Assert.StartsWith("https://", file.IniReadValue("LinkServer", "URL_UpdateIni"));
+            Assert.StartsWith("https://", file.IniReadValue("LinkServer", "URL_UpdateSetup"));
         }
 
         [Fact]
@@ -77,6 +77,7 @@ namespace Tests
             {
                 JObject list = page.Send(new { Command = "GetReaderList" }, "GetReaderListR");
                 Assert.Equal(new[] { "TDKW2700Rx 0", "TDW2900R 1" }, list["ReaderList"].ToObject<string[]>());
+                Assert.Equal((int)GL_SCR.NIDErrorCodeG.NID_READER_NOT_SELECTED, (int)page.Send(new { Command = "SelectReader", ReaderName = "TDW2920R 9" }, "SelectReaderR")["Status"]);
                 Assert.Equal(1, (int)page.Send(new { Command = "SelectReader", ReaderName = "TDKW2700Rx 0" }, "SelectReaderR")["Status"]);
                 Assert.Equal("USB#NL#TDKW2700Rx", (string)page.Send(new { Command = "GetReaderInfo" }, "GetReaderInfoR")["ReaderInfo"]);
                 JObject id = page.Send(new { Command = "GetReaderID" }, "GetReaderIDR");
@@ -97,6 +98,8 @@ namespace Tests
                 JObject reply = page.Expect("ReadIDCardR");
                 Assert.Equal(ReturnCode.WC_INVALID_LICENSE, (int)reply["Status"]);
                 Assert.Equal("", (string)reply["IDNumber"]);
+                page.Send(new { Command = "ReadIDCard", IDNumberRead = "yes" }, "ReadIDCardR");
+                Assert.Equal(ReturnCode.WC_INVALID_LICENSE, (int)page.Send(new { Command = "ReadIDCard", IDNumberRead = true }, "ReadIDCardR")["Status"]);
             }
         }
 

@@ -38,6 +38,8 @@ namespace Tests
             agent.Devices.Write("[pcsc Foo Reader 0]\n[pcsc Identiv uTrust 2700 R 1]\n[pcsc SCM SCR3500 A 2]\n");
             Assert.Equal(new[] { "Identiv uTrust 2700 R 1", "SCM SCR3500 A 2" }, RDDll.getReaderListRD());
             Assert.Equal(2, RDDll.ErrorCode);
+            agent.Devices.Write("[pcsc Identiv uTrust 2700 R Cloud 2700 1]\n[pcsc SCM SCR3500 A 2]\n");
+            Assert.Equal(new[] { "Identiv uTrust 2700 R Cloud 2700 1", "SCM SCR3500 A 2" }, RDDll.getReaderListRD());
         }
 
         [Fact]
@@ -82,6 +84,19 @@ namespace Tests
                 Utility.Readconfig(config);
                 Assert.Equal(Utility._port, GL_SCR.glport);
                 Assert.Equal(1, GL_SCR.glAutoRunApp);
+
+                string old = Utility.GetProductname() + ":0.0.0.1\r\nPort:1234\r\nAutoStart:0\r\nAutoupdateLicense:0\r\n";
+                File.WriteAllText(config, old);
+                System.Diagnostics.Process.Start("chattr", "+i " + config).WaitForExit();
+                try
+                {
+                    Utility.Readconfig(config);
+                }
+                finally
+                {
+                    System.Diagnostics.Process.Start("chattr", "-i " + config).WaitForExit();
+                }
+                Assert.Equal(old, File.ReadAllText(config));
             }
             finally
             {

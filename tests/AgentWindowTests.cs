@@ -97,6 +97,10 @@ namespace Tests
             TextBox port = Control<TextBox>("txtPort");
             agent.OnUi(() => port.Text = "70000");
             Assert.Contains("WS Port is 1 to 65535 only.", ClickToMessageBox("txtPort_Leave"));
+            agent.OnUi(() => port.Text = "14.");
+            agent.OnUi(() => Reflect.Call(typeof(FrmInspection), inspection, "txtPort_KeyPress", null, new KeyPressEventArgs('5')));
+            agent.OnUi(() => port.Text = "14.5");
+            Assert.Contains("WS Port is 1 to 65535 only.", ClickToMessageBox("txtPort_Leave"));
             Click("btnLoadDefaultPort_Click");
             Assert.Equal("14820", port.Text);
             agent.OnUi(() => port.Text = "14898");

@@ -206,7 +206,7 @@ namespace PRITATIA
             int doWhile_cnt = 0;
             do
             {
-                _ReadMrzRetCode = ely_ReadMrz(Encoding.ASCII.GetBytes(Readername.ToString()), DatMrz, out DatamrzLen);
+                _ReadMrzRetCode = ely_ReadMrz(Encoding.ASCII.GetBytes(Readername.ToString() + "\0"), DatMrz, out DatamrzLen);
                 if (_ReadMrzRetCode == 0)
                 {
                     // Every bare carriage return becomes CRLF, so "A\rB" turns into "A\r\nB".
@@ -221,7 +221,7 @@ namespace PRITATIA
 
         public static Int32 SelectPassPortReader(string Readername)
         {
-            return ely_selectPPReader(Encoding.ASCII.GetBytes(Readername.ToString()));
+            return ely_selectPPReader(Encoding.ASCII.GetBytes(Readername.ToString() + "\0"));
         }
         public static string GetPPReaderInfo(string Readername)
         {
@@ -248,7 +248,7 @@ namespace PRITATIA
                     fwCTL = "";
             }
             byte[] dataPpReaderInfo = new byte[1024];
-            ely_PPReaderInfo(Encoding.ASCII.GetBytes(Readername.ToString()), Encoding.ASCII.GetBytes(fwCTL),dataPpReaderInfo);
+            ely_PPReaderInfo(Encoding.ASCII.GetBytes(Readername.ToString() + "\0"), Encoding.ASCII.GetBytes(fwCTL + "\0"),dataPpReaderInfo);
             // The native call returns nothing, so success is recorded unconditionally, whatever
             // the buffer holds.
             _GetPPReaderInfoRetCode = (int)EW_RD_ERR_DESCRIPTION.ELY_SUCCESS;
@@ -265,7 +265,7 @@ namespace PRITATIA
                 
                 // A positive result is the byte count of the RID text in ridData. That count, or a
                 // non-positive code, is stored as the return code.
-                RidLen = ely_getRidPW(Encoding.ASCII.GetBytes(Readername), ridData);
+                RidLen = ely_getRidPW(Encoding.ASCII.GetBytes(Readername + "\0"), ridData);
                 if (RidLen > 0)
                 {
                     SplitRetChar = Encoding.ASCII.GetString(ridData, 0, RidLen);

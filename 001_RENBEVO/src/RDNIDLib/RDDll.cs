@@ -155,15 +155,15 @@ namespace RDNIDLib
             {
                 for (int i = 0; i < split.Length; i++)
                 {
-                    // A name that matches several white-list entries is added once per match. If
-                    // matches outnumber the slots, the exception is swallowed and the names
-                    // collected so far are returned.
+                    // A name that matches several white-list entries is added once, at its first
+                    // match.
                     foreach (string item in RENBEVO.GL_SCR.WhiteList)
                     {
                         if (split[i].ToLower().Contains(item))
                         {
                             split2[white_line] = split[i];
                             white_line++;
+                            break;
                         }
                     }
                 }
@@ -231,6 +231,7 @@ namespace RDNIDLib
                             split2[1][white_line] = MapReadName(split[i]);
                             split2[2][white_line] = MapReadName_INFO(split[i]);
                             white_line++;
+                            break;
                         }
                     }
                 }

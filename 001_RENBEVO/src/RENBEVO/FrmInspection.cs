@@ -177,7 +177,7 @@ namespace RENBEVO
 			txtPort.Text = GL_SCR.glport.ToString();
 			if (GL_SCR.glAutoRunApp == 1)
 				ckkAutoRunApp.Checked = true;
-			else if (GL_SCR.glAutoRunApp == 1)
+			else if (GL_SCR.glAutoRunApp == 0)
 				ckkAutoRunApp.Checked = false;
 		}
         
@@ -279,7 +279,7 @@ namespace RENBEVO
                 Readerselected = Combo_ReaderList.SelectedItem.ToString();
                 if (GL_SCR.ScardReaderList == null)
                 {
-                    RDNIDLib.RDDll.getReaderListMAPRD();
+                    GL_SCR.ScardReaderList = RDNIDLib.RDDll.getReaderListMAPRD();
                 }
                 if (GL_SCR.ScardReaderList == null)
                 {
@@ -599,9 +599,9 @@ namespace RENBEVO
         private void txtPort_KeyPress(object sender, KeyPressEventArgs e)
         {
             char key = e.KeyChar;
-            // The range check looks at the text before the new key is added. Backspace is never
-            // blocked by it.
-            if (((key >= '0') && (key <= '9')) && (txtPort.Text != ""))
+            // The range check looks at the text before the new key is added, when that text is a
+            // whole number. Backspace is never blocked by it.
+            if (((key >= '0') && (key <= '9')) && int.TryParse(txtPort.Text, out _))
             {
                 if (int.Parse(txtPort.Text) > 65535)
                 {
@@ -649,8 +649,8 @@ namespace RENBEVO
         {
             int key = (int)e.KeyValue;
             // KeyValue 96 to 105 are Keys.NumPad0 to Keys.NumPad9, so only numpad digits trigger
-            // this check.
-            if ((e.KeyValue >= 96) && (e.KeyValue <= 105))//numpad
+            // this check, and only on a whole number.
+            if ((e.KeyValue >= 96) && (e.KeyValue <= 105) && int.TryParse(txtPort.Text, out _))//numpad
             {
                 if (int.Parse(txtPort.Text) > 65535)
                 {
@@ -680,7 +680,7 @@ namespace RENBEVO
             // the pointer rests, so a quick click may still see the warning.
             if (DefaultPort_MouseHover == false)
             {
-                if (txtPort.Text != "")
+                if (int.TryParse(txtPort.Text, out _))
                 {
                     if (int.Parse(txtPort.Text) > 65535)
                     {

@@ -19,8 +19,8 @@ namespace RENBEVO
                 string _MainProIni_Path = Application.StartupPath + "\\RENBEVO_Agent.ini";
                 MainProIni = new OBNENO.IniFile(_MainProIni_Path);
                 MainProIni.IniWriteValue("Header", "AppName", (RENBEVOUtility.Utility.GetProductname() + " " + RENBEVOUtility.Utility.GetProductVersion()));
-                MainProIni.IniWriteValue("LinkServer", "URL_UpdateIni", "http://updates.example/Download/pdwupdate_ini");
-                MainProIni.IniWriteValue("LinkServer", "URL_UpdateSetup", "http://updates.example/Download/pdw_agent_setup");
+                MainProIni.IniWriteValue("LinkServer", "URL_UpdateIni", "https://updates.example/Download/pdwupdate_ini");
+                MainProIni.IniWriteValue("LinkServer", "URL_UpdateSetup", "https://updates.example/Download/pdw_agent_setup");
                 return;
             }
             else
@@ -40,10 +40,10 @@ namespace RENBEVO
                 }
                 else
                 {
-                    System.GC.KeepAlive(instancemutex);
                     Application.EnableVisualStyles();
                     Application.SetCompatibleTextRenderingDefault(false);
                     Application.Run(new FrmAbout());
+                    System.GC.KeepAlive(instancemutex);
                 }
             }
         }

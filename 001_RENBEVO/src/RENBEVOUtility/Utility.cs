@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using RENBEVO;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
@@ -12,7 +13,7 @@ namespace RENBEVOUtility
     class Utility
     {
         /// <summary>
-        /// Throws on null. An empty string counts as a number.
+        /// Throws on null. An empty string is not a number.
         /// </summary>
         private static bool isNumber(string s)
         {
@@ -21,7 +22,7 @@ namespace RENBEVOUtility
                 if (!Char.IsDigit(s[i]))
                     return false;
             }
-            return true;
+            return s.Length > 0;
         }
 
         public const string path = "/RENBEVOAgent";
@@ -127,9 +128,8 @@ namespace RENBEVOUtility
                         if (str[1] == GetProductVersion())
                         {
                             string[] portPara = stringArr[1].Split(':');
-                            // isNumber returns true for an empty value, and it accepts any Unicode
-                            // digit. int.Parse then throws on those, or overflows on a long digit
-                            // run, and the catch handles it.
+                            // isNumber accepts any Unicode digit. int.Parse then throws on those, or
+                            // overflows on a long digit run, and the catch handles it.
                             if (isNumber(portPara[1]))
                             {
                                 if (int.Parse(portPara[1]) >= 1 && int.Parse(portPara[1]) <= 65535)
@@ -139,15 +139,15 @@ namespace RENBEVOUtility
                                 else
                                 {
                                     GL_SCR.glport = _port;
-                                    // The flags written here are those already in memory, because
-                                    // their lines have not been parsed yet.
-                                    Saveconfig(Application.StartupPath + @"" + "\\" + appfileName + ".conf", _port.ToString(), GL_SCR.glAutoRunApp.ToString(), GL_SCR.AutoUpdateLicense_Flag.ToString());
+                                    // The flags written here are the file's own, as they stand on
+                                    // their lines; they are parsed below.
+                                    Saveconfig(Application.StartupPath + @"" + "\\" + appfileName + ".conf", _port.ToString(), stringArr[2].Split(':')[1], stringArr[3].Split(':')[1]);
                                 }
                             }
                             else
                             {
                                 GL_SCR.glport = _port;
-                                Saveconfig(Application.StartupPath + @"" + "\\" + appfileName + ".conf", _port.ToString(), GL_SCR.glAutoRunApp.ToString(), GL_SCR.AutoUpdateLicense_Flag.ToString());
+                                Saveconfig(Application.StartupPath + @"" + "\\" + appfileName + ".conf", _port.ToString(), stringArr[2].Split(':')[1], stringArr[3].Split(':')[1]);
                             }
 
                             string[] autoRunPara = stringArr[2].Split(':');
@@ -193,9 +193,11 @@ namespace RENBEVOUtility
                         else
                         {
                             // Createconfig writes the current version, so the second read takes
-                            // the matching branch.
+                            // the matching branch. A file it could not replace keeps the old
+                            // version and is not read again.
                             Createconfig(fileName);  // create new config file.
-                            Readconfig(fileName);   // read again
+                            if (File.ReadLines(fileName).First() == GetProductname() + ":" + GetProductVersion())
+                                Readconfig(fileName);   // read again
                         }
                     }
                 }
@@ -210,8 +212,8 @@ namespace RENBEVOUtility
         public static void WriteLog(string filename, string str_log)
         {
             DateTime dt = DateTime.Now;
-            // "hh" is a 12-hour clock with no AM/PM marker, so a 2 pm entry shows hour 02.
-            String tt = dt.ToString("yyyy-MM-dd hh:mm:ss ") + str_log;
+            // "HH" is the 24-hour clock, so a 2 pm entry shows hour 14.
+            String tt = dt.ToString("yyyy-MM-dd HH:mm:ss ") + str_log;
             //file is opend with each call.
             System.IO.File.AppendAllText(Application.StartupPath + @"" + "\\" + filename, tt + "\r\n");
         }

@@ -224,6 +224,7 @@ namespace webSocketBehavior
 					}
 					string json_SetAutoReadOptions = JsonConvert.SerializeObject(rd_SetAutoReadOptions);
 					Send(json_SetAutoReadOptions);
+					return;
 				}
 
 
@@ -328,12 +329,14 @@ namespace webSocketBehavior
 					if(RENBEVO.GL_SCR.ScardReaderList == null)
                     {
 						selectBusy_flag = false;
+						Send(JsonConvert.SerializeObject(new k<string, int, string>("SelectReaderR", (int)GL_SCR.NIDErrorCodeG.NID_READER_NOT_SELECTED, RENBEVO.GL_SCR.Global_Readername)));
 						return;
                     }
 					int readNameindex = Array.IndexOf(RENBEVO.GL_SCR.ScardReaderList[1], RENBEVO.GL_SCR.Global_Readername);
 					if (readNameindex == -1)
 					{
 						selectBusy_flag = false;
+						Send(JsonConvert.SerializeObject(new k<string, int, string>("SelectReaderR", (int)GL_SCR.NIDErrorCodeG.NID_READER_NOT_SELECTED, RENBEVO.GL_SCR.Global_Readername)));
 						return;
 					}
 					string readSN = RENBEVO.GL_SCR.ScardReaderList[0][readNameindex];
@@ -434,7 +437,7 @@ namespace webSocketBehavior
 							catch (Exception)
 							{
 								SendResponse_ReadCard(
-								(string)Obj_json["Command"]
+								"ReadIDCardR"
 								, ""
 								, ""
 								, ""
@@ -442,6 +445,7 @@ namespace webSocketBehavior
 								, ""
 								, RDNIDLib.RDDll.ErrorCode
 								);
+								RENBEVO.GL_SCR.TIDReading_flag = false;
 								return;
 							}
 							try

@@ -15,8 +15,8 @@ namespace RENBEVO.UpdateVersion
         private static string pattnSection = @"(\[.+\])";
         private static string pattnKey = @"(.+=)";
 
-        public static string URL_UpdateIni = "http://updates.example/Download/pdwupdate_ini";
-        public static string URL_UpdateSetup = "http://updates.example/Download/pdw_agent_setup";
+        public static string URL_UpdateIni = "https://updates.example/Download/pdwupdate_ini";
+        public static string URL_UpdateSetup = "https://updates.example/Download/pdw_agent_setup";
 
         private static void InitializeINIUpdate()
         {
@@ -50,6 +50,7 @@ namespace RENBEVO.UpdateVersion
                             if (buff_key != "")
                             {
                                 ArrKey[i_sec] = buff_key.Split('\r');
+                                buff_key = string.Empty;
                             }
                             i_sec++;
                             ArrSection[i_sec] = strIni.TrimStart('\n');
