@@ -8,10 +8,12 @@ namespace OBNENO
     /// <summary>
     /// Reads and writes one INI file ("[Section]" lines, then "Key=Value" lines). Section and key
     /// names match without regard to case, values are trimmed, and a missing file, section or key
-    /// reads as "". A write creates the file, the section or the key as needed.
+    /// reads as "". A write creates the file, the section or the key as needed. One read or write
+    /// runs at a time, since the passport library's threads and the service's share RDComp.ini.
     /// </summary>
     class IniFile
     {
+        private static readonly object fileLock = new object();
         public string path;
 
         public IniFile(string INIPath)
@@ -20,6 +22,11 @@ namespace OBNENO
         }
 
         public void IniWriteValue(string Section, string Key, string Value)
+        {
+            lock (fileLock) WriteValue(Section, Key, Value);
+        }
+
+        private void WriteValue(string Section, string Key, string Value)
         {
             List<string> lines = File.Exists(path) ? new List<string>(File.ReadAllLines(path, Encoding.UTF8)) : new List<string>();
             int sectionLine = FindSection(lines, Section);
@@ -38,6 +45,11 @@ namespace OBNENO
         }
 
         public string IniReadValue(string Section, string Key)
+        {
+            lock (fileLock) return ReadValue(Section, Key);
+        }
+
+        private string ReadValue(string Section, string Key)
         {
             if (!File.Exists(path)) return "";
             string[] lines = File.ReadAllLines(path, Encoding.UTF8);
