@@ -40,6 +40,7 @@ namespace Tests
             Assert.Equal(2, RDDll.ErrorCode);
             agent.Devices.Write("[pcsc Identiv uTrust 2700 R Cloud 2700 1]\n[pcsc SCM SCR3500 A 2]\n");
             Assert.Equal(new[] { "Identiv uTrust 2700 R Cloud 2700 1", "SCM SCR3500 A 2" }, RDDll.getReaderListRD());
+            Assert.Equal(new[] { "TDKW2700Rx 1", "TDW2900R 2" }, RDDll.getReaderListMAPRD()[1]);
         }
 
         [Fact]
