@@ -127,7 +127,7 @@ namespace webSocketBehavior
 				AgentName = "RENBEVO Agent " + RENBEVOUtility.Utility.GetProductVersion();
 			}
 
-			d<string, int, string> js_AgentStatus = new d<string, int, string>("AgentStatusE", status, AgentName);
+			AgentStatusMessage<string, int, string> js_AgentStatus = new AgentStatusMessage<string, int, string>("AgentStatusE", status, AgentName);
 
 			string json_AgentStatus = JsonConvert.SerializeObject(js_AgentStatus);
 			Send(json_AgentStatus);
@@ -169,7 +169,7 @@ namespace webSocketBehavior
 						retCode = 0;
 					}
 
-					f<string, int, string> rd_SetAgentMode = new f<string, int, string>("SetAgentModeR", retCode, AgentName);
+					AgentModeMessage<string, int, string> rd_SetAgentMode = new AgentModeMessage<string, int, string>("SetAgentModeR", retCode, AgentName);
 
 					string js_SetAgentMode = JsonConvert.SerializeObject(rd_SetAgentMode);
 					Send(js_SetAgentMode);
@@ -184,12 +184,12 @@ namespace webSocketBehavior
 				object rd_GetAutoReadOptions = null;
 				if (GL_SCR.Z_Mode == false)
 				{
-					rd_GetAutoReadOptions = new g<string, int, bool, bool, bool, bool, bool>
+					rd_GetAutoReadOptions = new AutoReadOptionsMessage<string, int, bool, bool, bool, bool, bool>
 										("GetAutoReadOptionsR", (int)GL_SCR.NIDErrorCodeG.NID_OK, RENBEVO.GL_SCR.Autoread, RENBEVO.GL_SCR.IDNumberOption, RENBEVO.GL_SCR.TextOption, RENBEVO.GL_SCR.PhotoOption, RENBEVO.GL_SCR.AtextOption);
 				}
 				if (GL_SCR.Z_Mode == true)
 				{
-					rd_GetAutoReadOptions = new h<string, int, bool, bool, bool, bool, bool, bool>
+					rd_GetAutoReadOptions = new AutoReadOptionsZMessage<string, int, bool, bool, bool, bool, bool, bool>
 										("GetAutoReadOptionsR", (int)GL_SCR.NIDErrorCodeG.NID_OK, RENBEVO.GL_SCR.Autoread, RENBEVO.GL_SCR.IDNumberOption, RENBEVO.GL_SCR.TextOption, RENBEVO.GL_SCR.PhotoOption, RENBEVO.GL_SCR.StextOption, RENBEVO.GL_SCR.AtextOption);
 				}
 				string json_GetAutoReadOptions = JsonConvert.SerializeObject(rd_GetAutoReadOptions);
@@ -214,12 +214,12 @@ namespace webSocketBehavior
 				{
 					if (GL_SCR.Z_Mode == false)
 					{
-						rd_SetAutoReadOptions = new g<string, int, bool, bool, bool, bool, bool>
+						rd_SetAutoReadOptions = new AutoReadOptionsMessage<string, int, bool, bool, bool, bool, bool>
 										("SetAutoReadOptionsR", (int)GL_SCR.NIDErrorCodeG.NID_SET_AUTOREAD_OPTIONS_ERROR, RENBEVO.GL_SCR.Autoread, RENBEVO.GL_SCR.IDNumberOption, RENBEVO.GL_SCR.TextOption, RENBEVO.GL_SCR.PhotoOption, RENBEVO.GL_SCR.AtextOption);
 					}
 					if (GL_SCR.Z_Mode == true)
 					{
-						rd_SetAutoReadOptions = new h<string, int, bool, bool, bool, bool, bool, bool>
+						rd_SetAutoReadOptions = new AutoReadOptionsZMessage<string, int, bool, bool, bool, bool, bool, bool>
 										("SetAutoReadOptionsR", (int)GL_SCR.NIDErrorCodeG.NID_SET_AUTOREAD_OPTIONS_ERROR, RENBEVO.GL_SCR.Autoread, RENBEVO.GL_SCR.IDNumberOption, RENBEVO.GL_SCR.TextOption, RENBEVO.GL_SCR.PhotoOption, RENBEVO.GL_SCR.StextOption, RENBEVO.GL_SCR.AtextOption);
 					}
 					string json_SetAutoReadOptions = JsonConvert.SerializeObject(rd_SetAutoReadOptions);
@@ -254,12 +254,12 @@ namespace webSocketBehavior
 				}
 				if (GL_SCR.Z_Mode == false)
 				{
-					rd_SetAutoReadOptions = new g<string, int, bool, bool, bool, bool, bool>
+					rd_SetAutoReadOptions = new AutoReadOptionsMessage<string, int, bool, bool, bool, bool, bool>
 										("SetAutoReadOptionsR", (int)GL_SCR.NIDErrorCodeG.NID_OK, RENBEVO.GL_SCR.Autoread, RENBEVO.GL_SCR.IDNumberOption, RENBEVO.GL_SCR.TextOption, RENBEVO.GL_SCR.PhotoOption, RENBEVO.GL_SCR.AtextOption);
 				}
 				if (GL_SCR.Z_Mode == true)
 				{
-					rd_SetAutoReadOptions = new h<string, int, bool, bool, bool, bool, bool, bool>
+					rd_SetAutoReadOptions = new AutoReadOptionsZMessage<string, int, bool, bool, bool, bool, bool, bool>
 										("SetAutoReadOptionsR", (int)GL_SCR.NIDErrorCodeG.NID_OK, RENBEVO.GL_SCR.Autoread, RENBEVO.GL_SCR.IDNumberOption, RENBEVO.GL_SCR.TextOption, RENBEVO.GL_SCR.PhotoOption, RENBEVO.GL_SCR.StextOption, RENBEVO.GL_SCR.AtextOption);
 				}
 				string json_SetAutoReadOptions2 = JsonConvert.SerializeObject(rd_SetAutoReadOptions);
@@ -288,7 +288,7 @@ namespace webSocketBehavior
 				}
 
 
-				j<string, int, string[]> js_GetReaderListMAPRD = new j<string, int, string[]>("GetReaderListR", RDNIDLib.RDDll.ErrorCode, readerList);
+				ReaderListMessage<string, int, string[]> js_GetReaderListMAPRD = new ReaderListMessage<string, int, string[]>("GetReaderListR", RDNIDLib.RDDll.ErrorCode, readerList);
 
 				string json_GetReaderListMAPRD = JsonConvert.SerializeObject(js_GetReaderListMAPRD);
 				Send(json_GetReaderListMAPRD);
@@ -306,7 +306,7 @@ namespace webSocketBehavior
 						if (Obj_json["ReaderName"] == null) RENBEVO.GL_SCR.Global_Readername = ""; else RENBEVO.GL_SCR.Global_Readername = (string)Obj_json["ReaderName"];
 						if (RENBEVO.GL_SCR.Global_Readername == "")
 						{
-							rd_SelectReader = new k<string, int, string>
+							rd_SelectReader = new ReaderNameMessage<string, int, string>
 							("SelectReaderR", (int)GL_SCR.NIDErrorCodeG.NID_SET_AUTOREAD_OPTIONS_ERROR, RENBEVO.GL_SCR.Global_Readername);
 							string json_SelectReader = JsonConvert.SerializeObject(rd_SelectReader);
 							selectBusy_flag = false;
@@ -316,7 +316,7 @@ namespace webSocketBehavior
 					}
 					catch (Exception)
 					{
-						rd_SelectReader = new k<string, int, string>
+						rd_SelectReader = new ReaderNameMessage<string, int, string>
 						("SelectReaderR", (int)GL_SCR.NIDErrorCodeG.NID_SET_AUTOREAD_OPTIONS_ERROR, RENBEVO.GL_SCR.Global_Readername);
 
 						string json_SelectReader = JsonConvert.SerializeObject(rd_SelectReader);
@@ -329,14 +329,14 @@ namespace webSocketBehavior
 					if(RENBEVO.GL_SCR.ScardReaderList == null)
                     {
 						selectBusy_flag = false;
-						Send(JsonConvert.SerializeObject(new k<string, int, string>("SelectReaderR", (int)GL_SCR.NIDErrorCodeG.NID_READER_NOT_SELECTED, RENBEVO.GL_SCR.Global_Readername)));
+						Send(JsonConvert.SerializeObject(new ReaderNameMessage<string, int, string>("SelectReaderR", (int)GL_SCR.NIDErrorCodeG.NID_READER_NOT_SELECTED, RENBEVO.GL_SCR.Global_Readername)));
 						return;
                     }
 					int readNameindex = Array.IndexOf(RENBEVO.GL_SCR.ScardReaderList[1], RENBEVO.GL_SCR.Global_Readername);
 					if (readNameindex == -1)
 					{
 						selectBusy_flag = false;
-						Send(JsonConvert.SerializeObject(new k<string, int, string>("SelectReaderR", (int)GL_SCR.NIDErrorCodeG.NID_READER_NOT_SELECTED, RENBEVO.GL_SCR.Global_Readername)));
+						Send(JsonConvert.SerializeObject(new ReaderNameMessage<string, int, string>("SelectReaderR", (int)GL_SCR.NIDErrorCodeG.NID_READER_NOT_SELECTED, RENBEVO.GL_SCR.Global_Readername)));
 						return;
 					}
 					string readSN = RENBEVO.GL_SCR.ScardReaderList[0][readNameindex];
@@ -345,7 +345,7 @@ namespace webSocketBehavior
 					if (memName == true)
 						RENBEVO.GL_SCR.ReaderName_selected = RENBEVO.GL_SCR.Global_Readername;
 					RDNIDLib.RDDll.Mem_ReaderSelect(RENBEVO.GL_SCR.Global_Readername);
-					rd_SelectReader = new k<string, int, string>("SelectReaderR", retcode, RENBEVO.GL_SCR.Global_Readername);
+					rd_SelectReader = new ReaderNameMessage<string, int, string>("SelectReaderR", retcode, RENBEVO.GL_SCR.Global_Readername);
 
 					string json_SelectReader1 = JsonConvert.SerializeObject(rd_SelectReader);
 					Send(json_SelectReader1);
@@ -354,7 +354,7 @@ namespace webSocketBehavior
 				else
 				{
 					selectBusy_flag = false;
-					rd_SelectReader = new k<string, int, string>
+					rd_SelectReader = new ReaderNameMessage<string, int, string>
 							("SelectReaderR", (int)GL_SCR.NIDErrorCodeG.NID_READER_BUSY, RENBEVO.GL_SCR.Global_Readername);
 					string json_SelectReader = JsonConvert.SerializeObject(rd_SelectReader);
 					Send(json_SelectReader);
@@ -371,7 +371,7 @@ namespace webSocketBehavior
 				string retInfo = RDNIDLib.RDDll.GetReaderInfo();
 				if (retInfo == "")
 				{
-					rd_GetReaderInfo = new n<string, int, string>("GetReaderInfoR", (int)GL_SCR.NIDErrorCodeG.NID_SET_AUTOREAD_OPTIONS_ERROR, "");
+					rd_GetReaderInfo = new ReaderInfoMessage<string, int, string>("GetReaderInfoR", (int)GL_SCR.NIDErrorCodeG.NID_SET_AUTOREAD_OPTIONS_ERROR, "");
 					string json_GetReaderInfo1 = JsonConvert.SerializeObject(rd_GetReaderInfo);
 					selectBusy_flag = false;
 					Send(json_GetReaderInfo1);
@@ -379,7 +379,7 @@ namespace webSocketBehavior
 				}
 				else
 				{
-					rd_GetReaderInfo = new n<string, int, string>("GetReaderInfoR", (int)GL_SCR.NIDErrorCodeG.NID_OK, retInfo);
+					rd_GetReaderInfo = new ReaderInfoMessage<string, int, string>("GetReaderInfoR", (int)GL_SCR.NIDErrorCodeG.NID_OK, retInfo);
 					string json_GetReaderInfo1 = JsonConvert.SerializeObject(rd_GetReaderInfo);
 					Send(json_GetReaderInfo1);
 					RENBEVO.GL_SCR.WaitGetreaderID = false;
@@ -480,7 +480,7 @@ namespace webSocketBehavior
 				RDNIDLib.RDDll.CloseNIDLib();
 				RDNIDLib.RDDll.OpenNIDLib(System.Windows.Forms.Application.StartupPath + @"\RDNIDLib.DLW");
 
-				o<string, int> js_getlic = new o<string, int>("UpdateLicenseFileR", retcode);
+				StatusMessage<string, int> js_getlic = new StatusMessage<string, int>("UpdateLicenseFileR", retcode);
 
 				string json_GetLicenseInfo = JsonConvert.SerializeObject(js_getlic);
 				Send(json_GetLicenseInfo);
@@ -488,7 +488,7 @@ namespace webSocketBehavior
 			else if ((string)Obj_json["Command"] == "GetLicenseInfo")
 			{
 				string retInfo = RDNIDLib.RDDll.GetLicenseInfoRD();
-				p<string, int, string> js_GetLicenseInfo = new p<string, int, string>("GetLicenseInfoR", RDNIDLib.RDDll.ErrorCode, retInfo);
+				LicenseInfoMessage<string, int, string> js_GetLicenseInfo = new LicenseInfoMessage<string, int, string>("GetLicenseInfoR", RDNIDLib.RDDll.ErrorCode, retInfo);
 
 				string json_GetLicenseInfo = JsonConvert.SerializeObject(js_GetLicenseInfo);
 				Send(json_GetLicenseInfo);
@@ -499,7 +499,7 @@ namespace webSocketBehavior
 				object js_GetSoftwareInfo = null;
 				if (GL_SCR.Z_Mode == false)
 				{
-					js_GetSoftwareInfo = new q<string, int, string>
+					js_GetSoftwareInfo = new SoftwareInfoMessage<string, int, string>
 					("GetSoftwareInfoR"
 						, (int)GL_SCR.NIDErrorCodeG.NID_OK, RENBEVOUtility.Utility.GetProductname() + " for Windows " + RENBEVOUtility.Utility.GetProductVersion() +
 						"#" + RDNIDLib.RDDll.GetSoftwareInfoRD()//RDNIDLib
@@ -508,7 +508,7 @@ namespace webSocketBehavior
 				}
 				if (GL_SCR.Z_Mode == true)
 				{
-					js_GetSoftwareInfo = new q<string, int, string>
+					js_GetSoftwareInfo = new SoftwareInfoMessage<string, int, string>
 					("GetSoftwareInfoR"
 						, (int)GL_SCR.NIDErrorCodeG.NID_OK, RENBEVOUtility.Utility.GetProductname() + " for Windows " + RENBEVOUtility.Utility.GetProductVersion() +
 					"#" + RDNIDLib.RDDll.GetSoftwareInfoRD()//RDNIDLib
@@ -538,14 +538,14 @@ namespace webSocketBehavior
 					else {
 						errorCode = RDNIDLib.RDDll.ErrorCode;
 					}
-					r<string, int, string> js_GetReaderID = new r<string, int, string>("GetReaderIDR", errorCode, strRid);
+					ReaderIDMessage<string, int, string> js_GetReaderID = new ReaderIDMessage<string, int, string>("GetReaderIDR", errorCode, strRid);
 
 					string json_GetReaderID = JsonConvert.SerializeObject(js_GetReaderID);
 					Send(json_GetReaderID);
 				}
 				else
 				{
-					r<string, int, string> js_GetReaderIDz = new r<string, int, string>("GetReaderIDR", (int)GL_SCR.NIDErrorCodeG.NID_READER_NOT_SELECTED, "");
+					ReaderIDMessage<string, int, string> js_GetReaderIDz = new ReaderIDMessage<string, int, string>("GetReaderIDR", (int)GL_SCR.NIDErrorCodeG.NID_READER_NOT_SELECTED, "");
 
 					string json_GetReaderIDz = JsonConvert.SerializeObject(js_GetReaderIDz);
 					Send(json_GetReaderIDz);
@@ -584,7 +584,7 @@ namespace webSocketBehavior
 				{
 					readerList = strList;
 				}
-				j<string, int, string[]> js_GetPPReaderList = new j<string, int, string[]>("GetPPReaderListR", EW_RD._getcomRetcode, readerList);
+				ReaderListMessage<string, int, string[]> js_GetPPReaderList = new ReaderListMessage<string, int, string[]>("GetPPReaderListR", EW_RD._getcomRetcode, readerList);
 
 				string json_GetPPReaderList = JsonConvert.SerializeObject(js_GetPPReaderList);
 				Send(json_GetPPReaderList);
@@ -605,7 +605,7 @@ namespace webSocketBehavior
 					_nameSelect = (string)Obj_json["ReaderName"];
 				}
 				int retselectPPreader = EW_RD.SelectPassPortReader(_nameSelect);
-				rd_SelectPPReader = new k<string, int, string>("SelectPPReaderR", retselectPPreader, virtualUI.comboBoxComPort_Text);
+				rd_SelectPPReader = new ReaderNameMessage<string, int, string>("SelectPPReaderR", retselectPPreader, virtualUI.comboBoxComPort_Text);
 
 				string json_SelectPPReader = JsonConvert.SerializeObject(rd_SelectPPReader);
 				Send(json_SelectPPReader);
@@ -626,13 +626,13 @@ namespace webSocketBehavior
 					{
 						errorCode = EW_RD._GetPPReaderInfoRetCode;
 					}
-					n<string, int, string> js_GetPPReaderInfo = new n<string, int, string>("GetPPReaderInfoR", errorCode, PPReaderInfos);
+					ReaderInfoMessage<string, int, string> js_GetPPReaderInfo = new ReaderInfoMessage<string, int, string>("GetPPReaderInfoR", errorCode, PPReaderInfos);
 
 					string json_GetPPReaderInfo = JsonConvert.SerializeObject(js_GetPPReaderInfo);
 					Send(json_GetPPReaderInfo);
 				}
 				else {
-					n<string, int, string> js_GetPPReaderInfo1 = new n<string, int, string>("GetPPReaderInfoR", (int)GL_SCR.passportErrorCode.NID_Z_SYSTEMERROR, "");
+					ReaderInfoMessage<string, int, string> js_GetPPReaderInfo1 = new ReaderInfoMessage<string, int, string>("GetPPReaderInfoR", (int)GL_SCR.passportErrorCode.NID_Z_SYSTEMERROR, "");
 
 					string json_GetPPReaderInfo1 = JsonConvert.SerializeObject(js_GetPPReaderInfo1);
 					Send(json_GetPPReaderInfo1);
@@ -653,13 +653,13 @@ namespace webSocketBehavior
 					{
 						errorCode = EW_RD._getRidRetCode;
 					}
-					r<string, int, string> js_GetPPReaderID = new r<string, int, string>("GetPPReaderIDR", errorCode, RidPW);
+					ReaderIDMessage<string, int, string> js_GetPPReaderID = new ReaderIDMessage<string, int, string>("GetPPReaderIDR", errorCode, RidPW);
 
 					string json_GetPPReaderID = JsonConvert.SerializeObject(js_GetPPReaderID);
 					Send(json_GetPPReaderID);
 				}
 				else {
-					r<string, int, string> js_GetPPReaderIDz = new r<string, int, string>("GetPPReaderIDR", (int)GL_SCR.passportErrorCode.NID_Z_SYSTEMERROR, "");
+					ReaderIDMessage<string, int, string> js_GetPPReaderIDz = new ReaderIDMessage<string, int, string>("GetPPReaderIDR", (int)GL_SCR.passportErrorCode.NID_Z_SYSTEMERROR, "");
 
 					string json_GetPPReaderIDz = JsonConvert.SerializeObject(js_GetPPReaderIDz);
 					Send(json_GetPPReaderIDz);
@@ -669,7 +669,7 @@ namespace webSocketBehavior
 			{
 
 				object rd_GetAutoReadOptions = null;
-				rd_GetAutoReadOptions = new t<string, int, bool, bool, bool, bool, int, bool, bool, bool, int>
+				rd_GetAutoReadOptions = new AutoReadPPOptionsMessage<string, int, bool, bool, bool, bool, int, bool, bool, bool, int>
 									("GetAutoReadPPOptionsR", (int)GL_SCR.NIDErrorCodeG.NID_OK
 									, virtualUI.AutoPassportRead_flag
 									, virtualUI.AutoPPEmrz
@@ -748,7 +748,7 @@ namespace webSocketBehavior
 				virtualUI.SaveOptionToini();
 				virtualUI.LoadOptionFromini();
 
-				rd_SetAutoReadPPOptions = new t<string, int, bool, bool, bool, bool, int, bool, bool, bool, int>
+				rd_SetAutoReadPPOptions = new AutoReadPPOptionsMessage<string, int, bool, bool, bool, bool, int, bool, bool, bool, int>
 								("SetAutoReadPPOptionsR"
 								 , (int)GL_SCR.NIDErrorCodeG.NID_OK
 								 , virtualUI.AutoPassportRead_flag
@@ -885,7 +885,7 @@ namespace webSocketBehavior
 			if ((string)Obj_json["Command"] == "GetMrzCamera")
 			{
 				object rd_GetMrzCamera = null;
-				rd_GetMrzCamera = new o<string, int>
+				rd_GetMrzCamera = new StatusMessage<string, int>
 									("GetMrzCameraR", (int)GL_SCR.NIDErrorCodeG.FUNC_NOT_SUPPORT);
 				string json_GetMrzCamera = JsonConvert.SerializeObject(rd_GetMrzCamera);
 				Send(json_GetMrzCamera);
@@ -894,7 +894,7 @@ namespace webSocketBehavior
 			if ((string)Obj_json["Command"] == "GetMrzScanner")
 			{
 				object rd_GetMrzScanner = null;
-				rd_GetMrzScanner = new o<string, int>
+				rd_GetMrzScanner = new StatusMessage<string, int>
 									("GetMrzScannerR", (int)GL_SCR.NIDErrorCodeG.FUNC_NOT_SUPPORT);
 				string json_GetMrzScanner = JsonConvert.SerializeObject(rd_GetMrzScanner);
 				Send(json_GetMrzScanner);
@@ -903,7 +903,7 @@ namespace webSocketBehavior
 			if ((string)Obj_json["Command"] == "ReadBankCard")
 			{
 				object rd_ReadBankCard = null;
-				rd_ReadBankCard = new o<string, int>
+				rd_ReadBankCard = new StatusMessage<string, int>
 									("ReadBankCardR", (int)GL_SCR.NIDErrorCodeG.FUNC_NOT_SUPPORT);
 				string json_ReadBankCard = JsonConvert.SerializeObject(rd_ReadBankCard);
 				Send(json_ReadBankCard);
@@ -935,12 +935,12 @@ namespace webSocketBehavior
 			object js_ReadCadObj = null;
 			if (GL_SCR.Z_Mode == false)
 			{
-				js_ReadCadObj = new v<string, int, string, string, string, string>
+				js_ReadCadObj = new IDCardMessage<string, int, string, string, string, string>
 					(CMDName, (int)errorCode, NIDNumber, NIDText, NIDAText, base64PicString);
 			}
 			if (GL_SCR.Z_Mode == true)
 			{
-				js_ReadCadObj = new z<string, int, string, string, string, string, string>
+				js_ReadCadObj = new IDCardZMessage<string, int, string, string, string, string, string>
 					(CMDName, errorCode, NIDNumber, NIDText, NIDAText, DataStext, base64PicString);
 			}
 
@@ -1064,7 +1064,7 @@ namespace webSocketBehavior
 			if (RENBEVO.GL_SCR.FormActive != "FrmInspection")
 			{
 				object js_ReadPassportObj = null;
-				js_ReadPassportObj = new aa<string, int, string, string, string, int, int, int, int, string, object, object, object, object, string>
+				js_ReadPassportObj = new PassportMessage<string, int, string, string, string, int, int, int, int, string, object, object, object, object, string>
 					(_Message_respone
 					, errorCode
 					, MRZ
@@ -1802,7 +1802,7 @@ namespace webSocketBehavior
 							}
 
 
-							k<string, int, string> rd_CardstatusError = new k<string, int, string>
+							ReaderNameMessage<string, int, string> rd_CardstatusError = new ReaderNameMessage<string, int, string>
 												("CardStatusChangeE", Cardstatus, readerName);
 							string json_CardstatusError = JsonConvert.SerializeObject(rd_CardstatusError);
 							Send(json_CardstatusError);
@@ -1836,7 +1836,7 @@ namespace webSocketBehavior
 								return;
 							}
 						}
-						k<string, int, string> rd_CardstatusError = new k<string, int, string>
+						ReaderNameMessage<string, int, string> rd_CardstatusError = new ReaderNameMessage<string, int, string>
 											("CardStatusChangeE", Cardstatus, readerName);
 						string json_CardstatusError = JsonConvert.SerializeObject(rd_CardstatusError);
 						Send(json_CardstatusError);
@@ -1858,7 +1858,7 @@ namespace webSocketBehavior
 					try
 					{
 						
-						k<string, int, string> rd_CardstatusError = new k<string, int, string>
+						ReaderNameMessage<string, int, string> rd_CardstatusError = new ReaderNameMessage<string, int, string>
 											("PPStatusChangeE", Cardstatus, readerName);
 						string json_CardstatusError = JsonConvert.SerializeObject(rd_CardstatusError);
 						Send(json_CardstatusError);
@@ -1878,7 +1878,7 @@ namespace webSocketBehavior
 			{
 				try
 				{
-					k<string, int, string> js_AUTOSelectReader = new k<string, int, string>
+					ReaderNameMessage<string, int, string> js_AUTOSelectReader = new ReaderNameMessage<string, int, string>
 										("AutoSelectReaderE", intCardInsert, readerName);
 					string json_AUTOSelectReader = JsonConvert.SerializeObject(js_AUTOSelectReader);
 					Send(json_AUTOSelectReader);
@@ -1898,7 +1898,7 @@ namespace webSocketBehavior
                 progress = 100;
             }
             _Progress = progress;
-            u<string, int, int> js_ReadingProgress = new u<string, int, int>
+            ProgressMessage<string, int, int> js_ReadingProgress = new ProgressMessage<string, int, int>
                                 ("ReadingProgressE", status, progress);
             string json_CardLoadProgressEvt = JsonConvert.SerializeObject(js_ReadingProgress);
             Send(json_CardLoadProgressEvt);
@@ -1914,7 +1914,7 @@ namespace webSocketBehavior
 			bool flags = true;
 			try {
 				if (RENBEVO.GL_SCR.FormActive != "FrmInspection") {
-					u<string, int, int> js_ReadingProgress = new u<string, int, int>
+					ProgressMessage<string, int, int> js_ReadingProgress = new ProgressMessage<string, int, int>
 												("PPReadingProgressE", status, progress);
 					string json_CardLoadProgressEvt = JsonConvert.SerializeObject(js_ReadingProgress);
 					Send(json_CardLoadProgressEvt);
@@ -1934,7 +1934,7 @@ namespace webSocketBehavior
 					{
 						_nameSelect = ReaderName;
 						int retselectPPreader = EW_RD.SelectPassPortReader(ReaderName);
-						k<string, int, string> dsp_AUTOSelectPPReader = new k<string, int, string>
+						ReaderNameMessage<string, int, string> dsp_AUTOSelectPPReader = new ReaderNameMessage<string, int, string>
 											("AutoSelectPPReaderE", retselectPPreader, ReaderName);
 						string json_AUTOSelectPPReader = JsonConvert.SerializeObject(dsp_AUTOSelectPPReader);
 						Send(json_AUTOSelectPPReader);
@@ -1958,7 +1958,7 @@ namespace webSocketBehavior
 					try
 					{
 						_nameSelect = ReaderName;
-						k<string, int, string> dsp_AUTOSelectPPReader = new k<string, int, string>
+						ReaderNameMessage<string, int, string> dsp_AUTOSelectPPReader = new ReaderNameMessage<string, int, string>
 											("AutoSelectPPReaderE", 0,"");
 						string json_AUTOSelectPPReader = JsonConvert.SerializeObject(dsp_AUTOSelectPPReader);
 						Send(json_AUTOSelectPPReader);

@@ -4,14 +4,14 @@ namespace webSocketBehavior
     // constructor takes them in order, Message and Status first.
 
     /// <summary>Replies with a status only; the base of the others</summary>
-    public class o<T1, T2>
+    public class StatusMessage<T1, T2>
     {
         [Newtonsoft.Json.JsonProperty(Order = -3)]
         public T1 Message;
         [Newtonsoft.Json.JsonProperty(Order = -2)]
         public T2 Status;
 
-        public o(T1 message, T2 status)
+        public StatusMessage(T1 message, T2 status)
         {
             this.Message = message;
             this.Status = status;
@@ -19,29 +19,29 @@ namespace webSocketBehavior
     }
 
     /// <summary>AgentStatusE</summary>
-    public class d<T1, T2, T3> : o<T1, T2>
+    public class AgentStatusMessage<T1, T2, T3> : StatusMessage<T1, T2>
     {
         public T3 AgentInfo;
 
-        public d(T1 message, T2 status, T3 agentInfo) : base(message, status)
+        public AgentStatusMessage(T1 message, T2 status, T3 agentInfo) : base(message, status)
         {
             this.AgentInfo = agentInfo;
         }
     }
 
     /// <summary>SetAgentModeR</summary>
-    public class f<T1, T2, T3> : o<T1, T2>
+    public class AgentModeMessage<T1, T2, T3> : StatusMessage<T1, T2>
     {
         public T3 AgentMode;
 
-        public f(T1 message, T2 status, T3 agentMode) : base(message, status)
+        public AgentModeMessage(T1 message, T2 status, T3 agentMode) : base(message, status)
         {
             this.AgentMode = agentMode;
         }
     }
 
     /// <summary>Get/SetAutoReadOptionsR</summary>
-    public class g<T1, T2, T3, T4, T5, T6, T7> : o<T1, T2>
+    public class AutoReadOptionsMessage<T1, T2, T3, T4, T5, T6, T7> : StatusMessage<T1, T2>
     {
         public T3 AutoRead;
         public T4 IDNumberRead;
@@ -49,7 +49,7 @@ namespace webSocketBehavior
         public T6 IDPhotoRead;
         public T7 IDATextRead;
 
-        public g(T1 message, T2 status, T3 autoRead, T4 iDNumberRead, T5 iDTextRead, T6 iDPhotoRead, T7 iDATextRead) : base(message, status)
+        public AutoReadOptionsMessage(T1 message, T2 status, T3 autoRead, T4 iDNumberRead, T5 iDTextRead, T6 iDPhotoRead, T7 iDATextRead) : base(message, status)
         {
             this.AutoRead = autoRead;
             this.IDNumberRead = iDNumberRead;
@@ -60,7 +60,7 @@ namespace webSocketBehavior
     }
 
     /// <summary>Get/SetAutoReadOptionsR in Z mode</summary>
-    public class h<T1, T2, T3, T4, T5, T6, T7, T8> : o<T1, T2>
+    public class AutoReadOptionsZMessage<T1, T2, T3, T4, T5, T6, T7, T8> : StatusMessage<T1, T2>
     {
         public T3 AutoRead;
         public T4 IDNumberRead;
@@ -69,7 +69,7 @@ namespace webSocketBehavior
         public T7 IDSTextRead;
         public T8 IDATextRead;
 
-        public h(T1 message, T2 status, T3 autoRead, T4 iDNumberRead, T5 iDTextRead, T6 iDPhotoRead, T7 iDSTextRead, T8 iDATextRead) : base(message, status)
+        public AutoReadOptionsZMessage(T1 message, T2 status, T3 autoRead, T4 iDNumberRead, T5 iDTextRead, T6 iDPhotoRead, T7 iDSTextRead, T8 iDATextRead) : base(message, status)
         {
             this.AutoRead = autoRead;
             this.IDNumberRead = iDNumberRead;
@@ -81,73 +81,73 @@ namespace webSocketBehavior
     }
 
     /// <summary>GetReaderListR, GetPPReaderListR</summary>
-    public class j<T1, T2, T3> : o<T1, T2>
+    public class ReaderListMessage<T1, T2, T3> : StatusMessage<T1, T2>
     {
         public T3 ReaderList;
 
-        public j(T1 message, T2 status, T3 readerList) : base(message, status)
+        public ReaderListMessage(T1 message, T2 status, T3 readerList) : base(message, status)
         {
             this.ReaderList = readerList;
         }
     }
 
     /// <summary>reader selection and card status events</summary>
-    public class k<T1, T2, T3> : o<T1, T2>
+    public class ReaderNameMessage<T1, T2, T3> : StatusMessage<T1, T2>
     {
         public T3 ReaderName;
 
-        public k(T1 message, T2 status, T3 readerName) : base(message, status)
+        public ReaderNameMessage(T1 message, T2 status, T3 readerName) : base(message, status)
         {
             this.ReaderName = readerName;
         }
     }
 
     /// <summary>GetReaderInfoR, GetPPReaderInfoR</summary>
-    public class n<T1, T2, T3> : o<T1, T2>
+    public class ReaderInfoMessage<T1, T2, T3> : StatusMessage<T1, T2>
     {
         public T3 ReaderInfo;
 
-        public n(T1 message, T2 status, T3 readerInfo) : base(message, status)
+        public ReaderInfoMessage(T1 message, T2 status, T3 readerInfo) : base(message, status)
         {
             this.ReaderInfo = readerInfo;
         }
     }
 
     /// <summary>GetLicenseInfoR</summary>
-    public class p<T1, T2, T3> : o<T1, T2>
+    public class LicenseInfoMessage<T1, T2, T3> : StatusMessage<T1, T2>
     {
         public T3 LicenseInfo;
 
-        public p(T1 message, T2 status, T3 licenseInfo) : base(message, status)
+        public LicenseInfoMessage(T1 message, T2 status, T3 licenseInfo) : base(message, status)
         {
             this.LicenseInfo = licenseInfo;
         }
     }
 
     /// <summary>GetSoftwareInfoR</summary>
-    public class q<T1, T2, T3> : o<T1, T2>
+    public class SoftwareInfoMessage<T1, T2, T3> : StatusMessage<T1, T2>
     {
         public T3 SoftwareInfo;
 
-        public q(T1 message, T2 status, T3 softwareInfo) : base(message, status)
+        public SoftwareInfoMessage(T1 message, T2 status, T3 softwareInfo) : base(message, status)
         {
             this.SoftwareInfo = softwareInfo;
         }
     }
 
     /// <summary>GetReaderIDR, GetPPReaderIDR</summary>
-    public class r<T1, T2, T3> : o<T1, T2>
+    public class ReaderIDMessage<T1, T2, T3> : StatusMessage<T1, T2>
     {
         public T3 ReaderID;
 
-        public r(T1 message, T2 status, T3 readerID) : base(message, status)
+        public ReaderIDMessage(T1 message, T2 status, T3 readerID) : base(message, status)
         {
             this.ReaderID = readerID;
         }
     }
 
     /// <summary>Get/SetAutoReadPPOptionsR</summary>
-    public class t<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11> : o<T1, T2>
+    public class AutoReadPPOptionsMessage<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11> : StatusMessage<T1, T2>
     {
         public T3 AutoRead;
         public T4 eMRZRead;
@@ -159,7 +159,7 @@ namespace webSocketBehavior
         public T10 ActiveAuth;
         public T11 ApduType;
 
-        public t(T1 message, T2 status, T3 autoRead, T4 eMRZRead, T5 facePhotoRead, T6 extraDataRead, T7 accessControl, T8 passiveAuth, T9 chipAuth, T10 activeAuth, T11 apduType) : base(message, status)
+        public AutoReadPPOptionsMessage(T1 message, T2 status, T3 autoRead, T4 eMRZRead, T5 facePhotoRead, T6 extraDataRead, T7 accessControl, T8 passiveAuth, T9 chipAuth, T10 activeAuth, T11 apduType) : base(message, status)
         {
             this.AutoRead = autoRead;
             this.eMRZRead = eMRZRead;
@@ -174,25 +174,25 @@ namespace webSocketBehavior
     }
 
     /// <summary>ReadingProgressE, PPReadingProgressE</summary>
-    public class u<T1, T2, T3> : o<T1, T2>
+    public class ProgressMessage<T1, T2, T3> : StatusMessage<T1, T2>
     {
         public T3 Progress;
 
-        public u(T1 message, T2 status, T3 progress) : base(message, status)
+        public ProgressMessage(T1 message, T2 status, T3 progress) : base(message, status)
         {
             this.Progress = progress;
         }
     }
 
     /// <summary>ReadIDCardR, AutoReadIDCardE</summary>
-    public class v<T1, T2, T3, T4, T5, T6> : o<T1, T2>
+    public class IDCardMessage<T1, T2, T3, T4, T5, T6> : StatusMessage<T1, T2>
     {
         public T3 IDNumber;
         public T4 IDText;
         public T5 IDAText;
         public T6 IDPhoto;
 
-        public v(T1 message, T2 status, T3 iDNumber, T4 iDText, T5 iDAText, T6 iDPhoto) : base(message, status)
+        public IDCardMessage(T1 message, T2 status, T3 iDNumber, T4 iDText, T5 iDAText, T6 iDPhoto) : base(message, status)
         {
             this.IDNumber = iDNumber;
             this.IDText = iDText;
@@ -202,7 +202,7 @@ namespace webSocketBehavior
     }
 
     /// <summary>ReadIDCardR, AutoReadIDCardE in Z mode</summary>
-    public class z<T1, T2, T3, T4, T5, T6, T7> : o<T1, T2>
+    public class IDCardZMessage<T1, T2, T3, T4, T5, T6, T7> : StatusMessage<T1, T2>
     {
         public T3 IDNumber;
         public T4 IDText;
@@ -210,7 +210,7 @@ namespace webSocketBehavior
         public T6 IDSText;
         public T7 IDPhoto;
 
-        public z(T1 message, T2 status, T3 iDNumber, T4 iDText, T5 iDAText, T6 iDSText, T7 iDPhoto) : base(message, status)
+        public IDCardZMessage(T1 message, T2 status, T3 iDNumber, T4 iDText, T5 iDAText, T6 iDSText, T7 iDPhoto) : base(message, status)
         {
             this.IDNumber = iDNumber;
             this.IDText = iDText;
@@ -221,7 +221,7 @@ namespace webSocketBehavior
     }
 
     /// <summary>ReadPassportR, AutoReadPassportE</summary>
-    public class aa<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15> : o<T1, T2>
+    public class PassportMessage<T1, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, T12, T13, T14, T15> : StatusMessage<T1, T2>
     {
         public T3 MRZ;
         public T4 PPText;
@@ -237,7 +237,7 @@ namespace webSocketBehavior
         public T14 DG16;
         public T15 FacePhoto;
 
-        public aa(T1 message, T2 status, T3 mRZ, T4 pPText, T5 mRZCheckDigit, T6 accessControl, T7 passiveAuth, T8 chipAuth, T9 activeAuth, T10 eMRZ, T11 dG11, T12 dG12, T13 dG13, T14 dG16, T15 facePhoto) : base(message, status)
+        public PassportMessage(T1 message, T2 status, T3 mRZ, T4 pPText, T5 mRZCheckDigit, T6 accessControl, T7 passiveAuth, T8 chipAuth, T9 activeAuth, T10 eMRZ, T11 dG11, T12 dG12, T13 dG13, T14 dG16, T15 facePhoto) : base(message, status)
         {
             this.MRZ = mRZ;
             this.PPText = pPText;
