@@ -137,7 +137,7 @@ namespace webSocketBehavior
 		protected void OnMessageSocket_NID(JObject Obj_json)
 		{
 
-			string AgentName = "";
+			string AgentMode = "";
 			if ((string)Obj_json["Command"] == "SetAgentMode")
 			{
 				if (Obj_json["AgentMode"] != null)
@@ -150,13 +150,13 @@ namespace webSocketBehavior
 						{
 							RENBEVO.GL_SCR.Z_Mode = true;
 
-							AgentName = "Z";
+							AgentMode = "Z";
 							retCode = 0;
 						}
 						else
 						{
 							RENBEVO.GL_SCR.Z_Mode = false;
-							AgentName = "N";
+							AgentMode = "N";
 							retCode = (int)GL_SCR.NIDErrorCodeG.NID_UNDEFINED_ERROR;
 						}
 
@@ -164,12 +164,12 @@ namespace webSocketBehavior
 					else
 					{
 						RENBEVO.GL_SCR.html_Mode = "N";
-						AgentName = "N";
+						AgentMode = "N";
 						RENBEVO.GL_SCR.Z_Mode = false;
 						retCode = 0;
 					}
 
-					AgentModeMessage<string, int, string> rd_SetAgentMode = new AgentModeMessage<string, int, string>("SetAgentModeR", retCode, AgentName);
+					AgentModeMessage<string, int, string> rd_SetAgentMode = new AgentModeMessage<string, int, string>("SetAgentModeR", retCode, AgentMode);
 
 					string js_SetAgentMode = JsonConvert.SerializeObject(rd_SetAgentMode);
 					Send(js_SetAgentMode);
@@ -389,7 +389,6 @@ namespace webSocketBehavior
 			{
 
 				RENBEVO.GL_SCR.sendSuccess = false;
-				int retselectreader = RDNIDLib.RDDll.ErrorCode;
 				_myTimer.StartThread();
 				#region:readpass
 				{
@@ -668,8 +667,7 @@ namespace webSocketBehavior
 			if ((string)Obj_json["Command"] == "GetAutoReadPPOptions")
 			{
 
-				object rd_GetAutoReadOptions = null;
-				rd_GetAutoReadOptions = new AutoReadPPOptionsMessage<string, int, bool, bool, bool, bool, int, bool, bool, bool, int>
+				object rd_GetAutoReadOptions = new AutoReadPPOptionsMessage<string, int, bool, bool, bool, bool, int, bool, bool, bool, int>
 									("GetAutoReadPPOptionsR", (int)GL_SCR.NIDErrorCodeG.NID_OK
 									, virtualUI.AutoPassportRead_flag
 									, virtualUI.AutoPPEmrz
@@ -884,8 +882,7 @@ namespace webSocketBehavior
 			// NOT_SUPPORT
 			if ((string)Obj_json["Command"] == "GetMrzCamera")
 			{
-				object rd_GetMrzCamera = null;
-				rd_GetMrzCamera = new StatusMessage<string, int>
+				object rd_GetMrzCamera = new StatusMessage<string, int>
 									("GetMrzCameraR", (int)GL_SCR.NIDErrorCodeG.FUNC_NOT_SUPPORT);
 				string json_GetMrzCamera = JsonConvert.SerializeObject(rd_GetMrzCamera);
 				Send(json_GetMrzCamera);
@@ -893,8 +890,7 @@ namespace webSocketBehavior
 
 			if ((string)Obj_json["Command"] == "GetMrzScanner")
 			{
-				object rd_GetMrzScanner = null;
-				rd_GetMrzScanner = new StatusMessage<string, int>
+				object rd_GetMrzScanner = new StatusMessage<string, int>
 									("GetMrzScannerR", (int)GL_SCR.NIDErrorCodeG.FUNC_NOT_SUPPORT);
 				string json_GetMrzScanner = JsonConvert.SerializeObject(rd_GetMrzScanner);
 				Send(json_GetMrzScanner);
@@ -902,8 +898,7 @@ namespace webSocketBehavior
 
 			if ((string)Obj_json["Command"] == "ReadBankCard")
 			{
-				object rd_ReadBankCard = null;
-				rd_ReadBankCard = new StatusMessage<string, int>
+				object rd_ReadBankCard = new StatusMessage<string, int>
 									("ReadBankCardR", (int)GL_SCR.NIDErrorCodeG.FUNC_NOT_SUPPORT);
 				string json_ReadBankCard = JsonConvert.SerializeObject(rd_ReadBankCard);
 				Send(json_ReadBankCard);
@@ -936,7 +931,7 @@ namespace webSocketBehavior
 			if (GL_SCR.Z_Mode == false)
 			{
 				js_ReadCadObj = new IDCardMessage<string, int, string, string, string, string>
-					(CMDName, (int)errorCode, NIDNumber, NIDText, NIDAText, base64PicString);
+					(CMDName, errorCode, NIDNumber, NIDText, NIDAText, base64PicString);
 			}
 			if (GL_SCR.Z_Mode == true)
 			{
@@ -1063,8 +1058,7 @@ namespace webSocketBehavior
 
 			if (RENBEVO.GL_SCR.FormActive != "FrmInspection")
 			{
-				object js_ReadPassportObj = null;
-				js_ReadPassportObj = new PassportMessage<string, int, string, string, string, int, int, int, int, string, object, object, object, object, string>
+				object js_ReadPassportObj = new PassportMessage<string, int, string, string, string, int, int, int, int, string, object, object, object, object, string>
 					(_Message_respone
 					, errorCode
 					, MRZ
@@ -1424,7 +1418,6 @@ namespace webSocketBehavior
 				string name_line = TD1_line3.Substring(0, 30).TrimEnd('<');
 				string name = "";
 				string surname = "";
-				string[] name_line_spit = null;
 
 				if (name_line.Contains("<<") == true)
 				{
@@ -1470,7 +1463,6 @@ namespace webSocketBehavior
 				string name_line = TD2_line1.Substring(5, 31).TrimEnd('<');
 				string name = "";
 				string surname = "";
-				string[] name_line_spit = null;
 
 				if (name_line.Contains("<<") == true)
 				{
@@ -1531,7 +1523,6 @@ namespace webSocketBehavior
 				string name_line = TD3_line1.Substring(5, 39).TrimEnd('<');
 				string name = "";
 				string surname = "";
-				string[] name_line_spit = null;
 
 				if (name_line.Contains("<<") == true)
 				{
@@ -1589,7 +1580,6 @@ namespace webSocketBehavior
 				string name_line = TD3_line1.Substring(5, 39).TrimEnd('<');
 				string name = "";
 				string surname = "";
-				string[] name_line_spit = null;
 
 				if (name_line.Contains("<<") == true)
 				{
@@ -1648,7 +1638,6 @@ namespace webSocketBehavior
 				string name_line = TD2_line1.Substring(5, 31).TrimEnd('<');
 				string name = "";
 				string surname = "";
-				string[] name_line_spit = null;
 
 				if (name_line.Contains("<<") == true)
 				{
@@ -1911,7 +1900,6 @@ namespace webSocketBehavior
                 progress = 100;
             }
             _Progress_PP = progress;
-			bool flags = true;
 			try {
 				if (RENBEVO.GL_SCR.FormActive != "FrmInspection") {
 					ProgressMessage<string, int, int> js_ReadingProgress = new ProgressMessage<string, int, int>
