@@ -171,13 +171,11 @@ namespace PRITATIA
         }
         public static String getPPSoftwareinfo()
         {
-            Byte[] rDatap = null;
-            String Version;
-            rDatap = new Byte[1024];
+            Byte[] rDatap = new Byte[1024];
             ely_getSoftwareinfo(rDatap);
             // The native call returns nothing, so success is recorded unconditionally.
             _getPPSoftwareinfoRetcode = (int)EW_RD_ERR_DESCRIPTION.ELY_SUCCESS;
-            return (Version = ByteToString(rDatap));            
+            return ByteToString(rDatap);            
         }
         public static string[] getComPortList()
         {
@@ -294,13 +292,10 @@ namespace PRITATIA
 
         public static String GetPartnumber_COM()
         {
-            Byte[] C_partnumber = null;
-            String partNum;
-
-            C_partnumber = new Byte[1024];
+            Byte[] C_partnumber = new Byte[1024];
             int templen = 0;
             ely_getPartNumber(C_partnumber, out templen);
-            return partNum = System.Text.Encoding.UTF8.GetString(C_partnumber, 0, templen);
+            return System.Text.Encoding.UTF8.GetString(C_partnumber, 0, templen);
         }
     }
 }

@@ -41,11 +41,11 @@ namespace RDNIDLib
             }
             // Converts to code page 874 bytes without appending a zero terminator. A null input
             // yields null.
-            System.Text.Encoding utf8 = System.Text.Encoding.GetEncoding(874);
+            System.Text.Encoding thai = System.Text.Encoding.GetEncoding(874);
             System.Text.Encoding unicode = System.Text.Encoding.Unicode; // Unicode
             byte[] unicodeBytes = unicode.GetBytes(s);
-            byte[] utf8Bytes = System.Text.Encoding.Convert(unicode, utf8, unicodeBytes);
-            return utf8Bytes;
+            byte[] thaiBytes = System.Text.Encoding.Convert(unicode, thai, unicodeBytes);
+            return thaiBytes;
         }
 
         private static string ByteToString_NIDText(byte[] b)
@@ -360,8 +360,7 @@ namespace RDNIDLib
             // gives Substring(5, 5) = " 1234", with the leading space.
             for (int i = stringinput.Length - 1; i > 0; i--)
             {
-                string x = stringinput.Substring(i, 1); //ตรวจว่ามันมี_ไหม
-                if (stringinput.Substring(i, 1) == " ")
+                if (stringinput.Substring(i, 1) == " ") //ตรวจว่ามันมี_ไหม
                 {
                     if (a == 0)
                     {
@@ -422,7 +421,6 @@ namespace RDNIDLib
                 interfacetype = RENBEVO.GL_SCR.ScardReaderList[2][index];
             }
             int check_ssee = 0;
-            string serial = "";
             byte[] b = new byte[16];
             check_ssee = RDNID.getRidDD(mCard, b);
             string TData_1 = "";
@@ -567,8 +565,7 @@ namespace RDNIDLib
         public static string GetAText()
         {
             System.Console.WriteLine("***********GetAText()");
-            byte[] aATxt = null;
-            aATxt = new byte[1024];
+            byte[] aATxt = new byte[1024];
             int intError = RDNID.getATextDD(mCard, aATxt, aATxt.Length);
             ErrorCode = intError;
             string ATxt = ByteToString_NIDText(aATxt);
