@@ -293,7 +293,7 @@ namespace RENBEVO
                     return;
                 }
                 string ReaderPdname = (GL_SCR.ScardReaderList[0])[Readernameindex];
-                IntPtr ptrSelectReader = RDNIDLib.RDDll.selectReader(ReaderPdname);
+                RDNIDLib.RDDll.selectReader(ReaderPdname);
                 if (RDNIDLib.RDDll.ErrorCode < 0)
                 {
                     MessageBox.Show("Error: " + RDNIDLib.RDDll.ErrorCode, Application.ProductName + " - Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -469,11 +469,11 @@ namespace RENBEVO
                     if ((OBNENO.virtualUI.PPStatus == 0)
                         || (OBNENO.virtualUI.PPStatus == 1))
                     {
-                        err = -203;
+                        err = ReturnCode.WP_PASSPORT_READER_NOT_FOUND;
                     }
                     else if (OBNENO.virtualUI.PPStatus == 2)
                     {
-                        err = -1206;
+                        err = ReturnCode.WA_AGENT_READ_MRZ_ERROR;
                     }
                     MessageBox.Show("Error: " + err
                        , Application.ProductName + " - Error"
@@ -485,7 +485,7 @@ namespace RENBEVO
             }
             else
             {
-                MessageBox.Show("Error: " + (-203)
+                MessageBox.Show("Error: " + ReturnCode.WP_PASSPORT_READER_NOT_FOUND
                        , Application.ProductName + " - Error"
                        , MessageBoxButtons.OK
                        , MessageBoxIcon.Hand);
@@ -533,7 +533,7 @@ namespace RENBEVO
 		{
 			// Only a user close is turned into a hide. Application exit and Windows shutdown still
 			// close the form.
-			if (e.CloseReason.ToString() == "UserClosing")
+			if (e.CloseReason == CloseReason.UserClosing)
 			{
 				e.Cancel = true;
 				this.Hide();
@@ -563,13 +563,13 @@ namespace RENBEVO
                 GL_SCR.glAutoRunApp = 1;
                 if (objGetSetAllow == null)
                 {
-                    RENBEVOUtility.Utility.registry.SetValue(this.ProductName, "\"" + Application.ExecutablePath.ToString() + "\"");
+                    RENBEVOUtility.Utility.registry.SetValue(this.ProductName, strIDWAPPPath);
                 }
                 else
                 {
                     if (valAppAuto != strIDWAPPPath)
                     {
-                        RENBEVOUtility.Utility.registry.SetValue(this.ProductName, "\"" + Application.ExecutablePath.ToString() + "\"");
+                        RENBEVOUtility.Utility.registry.SetValue(this.ProductName, strIDWAPPPath);
                     }
                 }
             }
@@ -591,7 +591,7 @@ namespace RENBEVO
         private void btnLoadDefaultPort_Click(object sender, EventArgs e)
         {
             // This only fills the text box. Nothing is applied until Save.
-            txtPort.Text = 14820.ToString();
+            txtPort.Text = RENBEVOUtility.Utility._port.ToString();
             GL_SCR.glpath = RENBEVOUtility.Utility.path;
             GL_SCR.glAutoRunApp = (int)ckkAutoRunApp.CheckState;
         }
@@ -616,10 +616,8 @@ namespace RENBEVO
             }
             switch (e.KeyChar)
             {
-                case (char)8:
-                // 8 Backspace
-                case (char)13:
-                // 13 Enter
+                case (char)Keys.Back:
+                case (char)Keys.Enter:
                 case '.':
                 case '0':
                 case '1':
@@ -647,10 +645,8 @@ namespace RENBEVO
         
         private void txtPort_KeyUp(object sender, KeyEventArgs e)
         {
-            int key = (int)e.KeyValue;
-            // KeyValue 96 to 105 are Keys.NumPad0 to Keys.NumPad9, so only numpad digits trigger
-            // this check, and only on a whole number.
-            if ((e.KeyValue >= 96) && (e.KeyValue <= 105) && int.TryParse(txtPort.Text, out _))//numpad
+            // Only numpad digits trigger this check, and only on a whole number.
+            if ((e.KeyValue >= (int)Keys.NumPad0) && (e.KeyValue <= (int)Keys.NumPad9) && int.TryParse(txtPort.Text, out _))//numpad
             {
                 if (int.Parse(txtPort.Text) > 65535)
                 {
@@ -746,7 +742,6 @@ namespace RENBEVO
         /// </summary>
         private void timer1_Tick(object sender, EventArgs e)
         {
-            string Readername = GL_SCR.Global_Readername;
             if (GL_SCR.Autoread)
             {
                 if (AutoReadChange == false)
