@@ -11,7 +11,7 @@ namespace RENBEVO.UpdateVersion
         private static string[] ArrSection = null;
         private static string[][] ArrKey = null;
         private static string[][] Arrvalue = null;
-        static OBNENO.IniFile elyIni;
+        static OBNENO.IniFile agentIni;
         private static string pattnSection = @"(\[.+\])";
         private static string pattnKey = @"(.+=)";
 
@@ -22,8 +22,8 @@ namespace RENBEVO.UpdateVersion
         {
             try
             {
-                elyIni = new OBNENO.IniFile(GL_SCR.startupPath + "\\RENBEVO_Agent.ini");
-                string iniPath = elyIni.IniReadValue("LinkServer", "URL_UpdateIni");
+                agentIni = new OBNENO.IniFile(GL_SCR.startupPath + "\\RENBEVO_Agent.ini");
+                string iniPath = agentIni.IniReadValue("LinkServer", "URL_UpdateIni");
                 if (iniPath != "") URL_UpdateIni = iniPath;
             }
             catch { }
@@ -38,7 +38,6 @@ namespace RENBEVO.UpdateVersion
                 Arrvalue = new string[matches.Count][];
                 string[] IniLine = GL_SCR.IniFiles.Split('\r');
                 int i_sec = -1;
-                int i_Key = 0, i_val = 0;
                 bool FirstTime = false;
                 string buff_key = string.Empty;
                 foreach (string strIni in IniLine)
@@ -75,7 +74,7 @@ namespace RENBEVO.UpdateVersion
                     ArrKey[i_sec] = buff_key.Split('\r');
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 
             }
@@ -101,10 +100,10 @@ namespace RENBEVO.UpdateVersion
             {
                 if (Regex.IsMatch(strkey, pattnKey))
                 {
-                    string[] date = strkey.Split('=');
-                    if(date[0] == Key)
+                    string[] keyValue = strkey.Split('=');
+                    if(keyValue[0] == Key)
                     {
-                        PathIni = date[1];
+                        PathIni = keyValue[1];
                     }
                 }
             }
@@ -155,10 +154,10 @@ namespace RENBEVO.UpdateVersion
             {
                 if (Regex.IsMatch(strkey, pattnKey))
                 {
-                    string[] date = strkey.Split('=');
-                    if (date[0] == Key)
+                    string[] keyValue = strkey.Split('=');
+                    if (keyValue[0] == Key)
                     {
-                        date[1] = Value;
+                        keyValue[1] = Value;
                     }
                 }
             }
