@@ -196,9 +196,6 @@ namespace OBNENO
                 File.WriteAllText(FilePath, RENBEVO.Properties.Resources.OBNENO);
             }
             SecIni = new IniFile(FilePath);
-            if (SecIni == null)
-            {
-            }
         }
 
         /// <summary>

@@ -141,13 +141,13 @@ namespace RENBEVOUtility
                                     GL_SCR.glport = _port;
                                     // The flags written here are the file's own, as they stand on
                                     // their lines; they are parsed below.
-                                    Saveconfig(Application.StartupPath + @"" + "\\" + appfileName + ".conf", _port.ToString(), stringArr[2].Split(':')[1], stringArr[3].Split(':')[1]);
+                                    Saveconfig(Application.StartupPath + "\\" + appfileName + ".conf", _port.ToString(), stringArr[2].Split(':')[1], stringArr[3].Split(':')[1]);
                                 }
                             }
                             else
                             {
                                 GL_SCR.glport = _port;
-                                Saveconfig(Application.StartupPath + @"" + "\\" + appfileName + ".conf", _port.ToString(), stringArr[2].Split(':')[1], stringArr[3].Split(':')[1]);
+                                Saveconfig(Application.StartupPath + "\\" + appfileName + ".conf", _port.ToString(), stringArr[2].Split(':')[1], stringArr[3].Split(':')[1]);
                             }
 
                             string[] autoRunPara = stringArr[2].Split(':');
@@ -156,7 +156,7 @@ namespace RENBEVOUtility
                                 // Only "0" and "1" are kept. Any other value is rewritten to 1.
                                 if ((autoRunPara[1] != "0") && (autoRunPara[1] != "1"))
                                 {
-                                    Saveconfig(Application.StartupPath + @"" + "\\" + appfileName + ".conf", GL_SCR.glport.ToString(), "1", GL_SCR.AutoUpdateLicense_Flag.ToString());
+                                    Saveconfig(Application.StartupPath + "\\" + appfileName + ".conf", GL_SCR.glport.ToString(), "1", GL_SCR.AutoUpdateLicense_Flag.ToString());
                                     GL_SCR.glAutoRunApp = 1;
                                 }
                                 else
@@ -166,7 +166,7 @@ namespace RENBEVOUtility
                             }
                             else
                             {
-                                Saveconfig(Application.StartupPath + @"" + "\\" + appfileName + ".conf", GL_SCR.glport.ToString(), "1", GL_SCR.AutoUpdateLicense_Flag.ToString());
+                                Saveconfig(Application.StartupPath + "\\" + appfileName + ".conf", GL_SCR.glport.ToString(), "1", GL_SCR.AutoUpdateLicense_Flag.ToString());
                                 GL_SCR.glAutoRunApp = 1;
                             }
 
@@ -175,14 +175,14 @@ namespace RENBEVOUtility
                             {
                                 if ((LicensePara[1] != "0") && (LicensePara[1] != "1"))
                                 {
-                                    Saveconfig(Application.StartupPath + @"" + "\\" + appfileName + ".conf", GL_SCR.glport.ToString(), GL_SCR.glAutoRunApp.ToString(), "1");
+                                    Saveconfig(Application.StartupPath + "\\" + appfileName + ".conf", GL_SCR.glport.ToString(), GL_SCR.glAutoRunApp.ToString(), "1");
                                     GL_SCR.AutoUpdateLicense_Flag = 1;
                                 }
                                 else { GL_SCR.AutoUpdateLicense_Flag = int.Parse(LicensePara[1]); }
                             }
                             else
                             {
-                                Saveconfig(Application.StartupPath + @"" + "\\" + appfileName + ".conf", GL_SCR.glport.ToString(), GL_SCR.glAutoRunApp.ToString(), "1");
+                                Saveconfig(Application.StartupPath + "\\" + appfileName + ".conf", GL_SCR.glport.ToString(), GL_SCR.glAutoRunApp.ToString(), "1");
                                 GL_SCR.AutoUpdateLicense_Flag = 1;
 
                             }
@@ -215,7 +215,7 @@ namespace RENBEVOUtility
             // "HH" is the 24-hour clock, so a 2 pm entry shows hour 14.
             String tt = dt.ToString("yyyy-MM-dd HH:mm:ss ") + str_log;
             //file is opend with each call.
-            System.IO.File.AppendAllText(Application.StartupPath + @"" + "\\" + filename, tt + "\r\n");
+            System.IO.File.AppendAllText(Application.StartupPath + "\\" + filename, tt + "\r\n");
         }
 
         //Code snipts needed for frequently used operations
