@@ -181,7 +181,7 @@ namespace AldaTo
                 {
                     // The switch counts as done only when reply bytes 8 and 9 are 0x90 and 0x00.
                     // Otherwise the method returns false and the RF parameters are not touched.
-                    if ((resp[((9) - (1))] == ((0x90) & (0xff))) && (resp[(9)] == ((0) & (0xff))))
+                    if ((resp[8] == 0x90) && (resp[9] == 0x00))
                     {
                         if (this._abyTmpRFParam == null)
                         {

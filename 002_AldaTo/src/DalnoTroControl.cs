@@ -124,7 +124,7 @@ namespace AldaTo
             // Both the output buffer and the capacity passed in lpBytesReturned are 254 bytes,
             // matching MAX_CCID_DATA_SIZE.
             byte[] lpOutputBuffer = new byte[MAX_CCID_DATA_SIZE];
-            uint lpBytesReturned = 254;
+            uint lpBytesReturned = MAX_CCID_DATA_SIZE;
             int  ret = DalnoTroControlNative.RDR_SendCommand(
                             byMessageType,
                             bySlot,
@@ -222,7 +222,7 @@ namespace AldaTo
 
             if (dwRFParamsSize != 128)
             {
-                throw new DalnoTroException("Unexpected byte array size!", -2146435052L);
+                throw new DalnoTroException("Unexpected byte array size!", SCardException.SCARD_F_UNKNOWN_ERROR);
             }
 
             return lpRFParams;
@@ -254,7 +254,7 @@ namespace AldaTo
 
             if (dwRFParamsSize != 128)
             {
-                throw new DalnoTroException("Unexpected byte array size!", -2146435052L);
+                throw new DalnoTroException("Unexpected byte array size!", SCardException.SCARD_F_UNKNOWN_ERROR);
             }
 
             return lpRFParams;

@@ -60,7 +60,7 @@ namespace AldaTo
                     throw new SCardException(m_nLastError);
                 }
                 this.m_connected = false;
-                this.m_hCard = (System.IntPtr) 0;
+                this.m_hCard = IntPtr.Zero;
             }
         }
         
@@ -95,13 +95,13 @@ namespace AldaTo
         //--------------------
         public byte[] GetStatus(out String[] szListReaders, out STATE State, out PROTOCOL Protocol)
         {
-            // -1 is SCARD_AUTOALLOCATE. WinSCard then allocates the reader list, which must be
-            // released with SCardFreeMemory as below.
-            UInt32 dwLen = unchecked((uint)(-1));
+            // With SCARD_AUTOALLOCATE, WinSCard allocates the reader list, which must be released
+            // with SCardFreeMemory as below.
+            UInt32 dwLen = WinSCardNative.SCARD_AUTOALLOCATE;
             IntPtr lpReaders = IntPtr.Zero;
             String readers;
             // 33 bytes is the largest ATR. The result is cut down to dwAtrLen.
-            byte[] pbAtr = new byte[(int)33];//MAX_ATR_SIZE = 33
+            byte[] pbAtr = new byte[33];//MAX_ATR_SIZE = 33
             UInt32 dwAtrLen = 33;
 
             UInt32 dwState, dwProto;
@@ -145,7 +145,7 @@ namespace AldaTo
             int cbRecvLength = baRecvBuffer.Length;
 
             m_nLastError = WinSCardNative.SCardTransmit(
-                m_hCard, ref pioSendPci, baSendBuffer, (int)cbSendLength, (System.IntPtr)0, baRecvBuffer, ref cbRecvLength);
+                m_hCard, ref pioSendPci, baSendBuffer, (int)cbSendLength, IntPtr.Zero, baRecvBuffer, ref cbRecvLength);
             if (m_nLastError != (int)WinSCardNative.SCARD_S_SUCCESS)
             {
                 throw new SCardException(m_nLastError);
@@ -170,7 +170,7 @@ namespace AldaTo
             int cbRecvLength = (int)pcbRecvLength;
 
             m_nLastError = WinSCardNative.SCardTransmit(
-                m_hCard, ref pioSendPci, baSendBuffer, (int)cbSendLength, (System.IntPtr)0, baRecvBuffer, ref cbRecvLength);
+                m_hCard, ref pioSendPci, baSendBuffer, (int)cbSendLength, IntPtr.Zero, baRecvBuffer, ref cbRecvLength);
             if (m_nLastError != (int)WinSCardNative.SCARD_S_SUCCESS)
             {
                 throw new SCardException(m_nLastError);

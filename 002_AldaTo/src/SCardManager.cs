@@ -113,11 +113,9 @@ namespace AldaTo
                 // back into every element.
                 UInt32 nReaders = (uint)readersState.Length;
                 m_nLastError = WinSCardNative.SCardGetStatusChange( m_hContext, dwTimeout, readersState, nReaders );
-                // SCARD_E_TIMEOUT
-                if ( m_nLastError == unchecked( (int)0x8010000A ) )
+                if ( m_nLastError == SCardException.SCARD_E_TIMEOUT )
                     return m_nLastError;
-                // SCARD_E_NO_READERS_AVAILABLE
-                else if ( (m_nLastError != 0) && (m_nLastError != unchecked( (int)0x8010002E )) )
+                else if ( (m_nLastError != 0) && (m_nLastError != SCardException.SCARD_E_NO_READERS_AVAILABLE) )
                     throw new SCardException( "SCardGetStatusChange error: " + Convert.ToString( m_nLastError, 16 ), m_nLastError ); 
             }
             catch
