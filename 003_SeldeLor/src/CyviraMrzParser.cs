@@ -163,32 +163,32 @@ namespace SeldeLor
         {
             if (!IsParseSuccess() || this.DocumentType() == null)
             {
-                SeldeLor.storeEmrtdTestPdo(1, (int)(eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_FORMAT));
+                SeldeLor.storeEmrtdTestPdo((int)SeldeLor.EMRTD_TEST_CLASS.CLASS_OPTICAL_READING_FAILURE, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_FORMAT);
             }
             else
             {
                 if (!IsCheckDigitOfDobValid())
                 {
-                    SeldeLor.storeEmrtdTestPdo(1, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_DOB);
+                    SeldeLor.storeEmrtdTestPdo((int)SeldeLor.EMRTD_TEST_CLASS.CLASS_OPTICAL_READING_FAILURE, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_DOB);
 
                 }
                 if (!IsCheckDigitOfDocNumValid())
                 {
-                    SeldeLor.storeEmrtdTestPdo(1, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_DOC);
+                    SeldeLor.storeEmrtdTestPdo((int)SeldeLor.EMRTD_TEST_CLASS.CLASS_OPTICAL_READING_FAILURE, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_DOC);
                 }
 
                 if (!IsCheckDigitOfDoeValid())
                 {
-                    SeldeLor.storeEmrtdTestPdo(1, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_DOE);
+                    SeldeLor.storeEmrtdTestPdo((int)SeldeLor.EMRTD_TEST_CLASS.CLASS_OPTICAL_READING_FAILURE, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_DOE);
                 }
                 if (m_customer.DocumentType.Equals("P") && !IsCheckDigitOfOptionalDataValid())
                 {
-                    SeldeLor.storeEmrtdTestPdo(1, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_OPTIONALDATA);
+                    SeldeLor.storeEmrtdTestPdo((int)SeldeLor.EMRTD_TEST_CLASS.CLASS_OPTICAL_READING_FAILURE, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_OPTIONALDATA);
 
                 }
                 if (!IsCheckDigitOfOverAllMrzValid())
                 {
-                    SeldeLor.storeEmrtdTestPdo(1, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_OVERALLMRZ);
+                    SeldeLor.storeEmrtdTestPdo((int)SeldeLor.EMRTD_TEST_CLASS.CLASS_OPTICAL_READING_FAILURE, (int)eMRZCheckDigitTestEnum.MRZ_CHECKDIGIT_OVERALLMRZ);
 
                 }
             }

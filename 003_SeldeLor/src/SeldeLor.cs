@@ -78,8 +78,7 @@ namespace SeldeLor
         public enum APPLET_TYPES
         {
             /// <summary>
-            /// These values are what getAppletType returns. getCategories compares against the
-            /// literal 3, which is IDL_EU.
+            /// These values are what getAppletType returns.
             /// </summary>
             ICAO_BAC        = 0x00,
             ICAO_PACE       = 0x01,
@@ -1887,7 +1886,7 @@ namespace SeldeLor
                 // The applet type is read from the native side for every date field. Categories
                 // must be parsed while the applet that produced the data is still the selected
                 // one, or the day/year order below is chosen wrongly.
-                if (getAppletType() == 3)
+                if (getAppletType() == (int)APPLET_TYPES.IDL_EU)
                 {
                     // IDL_EU (applet type 3) stores day, month, year: "15012024" becomes
                     // "2024/01/15". A hex string of 7 digits or fewer (under four bytes) is
@@ -1910,7 +1909,7 @@ namespace SeldeLor
                     validTo += data[i + decal].ToString("X2");
                 }
 
-                if (getAppletType() == 3)
+                if (getAppletType() == (int)APPLET_TYPES.IDL_EU)
                 {
                     // Same day-month-year reordering as ValidFrom, applied to the end date of
                     // IDL_EU documents.
