@@ -65,7 +65,7 @@ namespace RENBEVO
             GL_SCR._Gl_myTimer = new MyThreading.MyTimer();
             // The Inspection window starts hidden; its handle is made now so that the passport
             // library's threads can update it.
-            IntPtr inspectionHandle = new FrmInspection().Handle;
+            _ = new FrmInspection().Handle;
             StartWebsocket(true);
             new Thread(WatchCards) { IsBackground = true, Name = "Card watcher" }.Start();
 
