@@ -31,7 +31,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job01_AddiniWritesTheAgentIniAndAStartWithoutItEndsQuietly()
+        public void AddiniWritesTheAgentIniAndAStartWithoutItEndsQuietly()
         {
             string ini = Application.StartupPath + "\\RENBEVO_Agent.ini";
             File.Delete(ini);
@@ -45,7 +45,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job02_StartOpensTheWindowsReadsTheConfigAndServesTheWebSocket()
+        public void StartOpensTheWindowsReadsTheConfigAndServesTheWebSocket()
         {
             Assert.Equal(AgentFixture.Port, GL_SCR.glport);
             Assert.Equal("/RENBEVOAgent", GL_SCR.glpath);
@@ -57,7 +57,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job03_AgentStatusModeAndSoftwareInfo()
+        public void AgentStatusModeAndSoftwareInfo()
         {
             using (Page page = new Page())
             {
@@ -71,7 +71,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job04_IdCardReadersAreListedSelectedAndDescribed()
+        public void IdCardReadersAreListedSelectedAndDescribed()
         {
             using (Page page = new Page())
             {
@@ -87,7 +87,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job05_ReadIdCardIsRefusedWithoutALicence()
+        public void ReadIdCardIsRefusedWithoutALicence()
         {
             using (Page page = new Page())
             {
@@ -104,7 +104,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job06_CardEventsAndAutoRead()
+        public void CardEventsAndAutoRead()
         {
             using (Page page = new Page())
             {
@@ -123,7 +123,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job07_LicenceStaysInForce()
+        public void LicenceStaysInForce()
         {
             string licence = Application.StartupPath + "/RDNIDLib.DLW";
             using (Page page = new Page())
@@ -139,7 +139,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job08_PassportReadersAreListedSelectedAndDescribed()
+        public void PassportReadersAreListedSelectedAndDescribed()
         {
             using (Page page = new Page())
             {
@@ -153,7 +153,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job09_ReadPassportGivesMrzChipDataAndPhoto()
+        public void ReadPassportGivesMrzChipDataAndPhoto()
         {
             using (Page page = new Page())
             {
@@ -178,7 +178,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_PassportEventsAndAutoRead()
+        public void PassportEventsAndAutoRead()
         {
             using (Page page = new Page())
             {
@@ -198,7 +198,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job11_UnsupportedCommandsSaySo()
+        public void UnsupportedCommandsSaySo()
         {
             using (Page page = new Page())
             {

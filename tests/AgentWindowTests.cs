@@ -52,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_InspectionReadsTheCardAndThePassport()
+        public void InspectionReadsTheCardAndThePassport()
         {
             agent.OnUi(() =>
             {
@@ -76,7 +76,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_InspectionShowsCardAndPassportStatus()
+        public void InspectionShowsCardAndPassportStatus()
         {
             agent.Set("pcsc Identiv uTrust 2700 R Smart Card Reader 0", "card", "0");
             WaitFor(() => Control<Label>("lbCardsatus").Text == "Card Status: Absent");
@@ -92,7 +92,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_InspectionSetsThePortAutoStartAndPause()
+        public void InspectionSetsThePortAutoStartAndPause()
         {
             TextBox port = Control<TextBox>("txtPort");
             agent.OnUi(() => port.Text = "70000");
@@ -128,7 +128,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job13_MainWindowOpensInspectionAndSwitchesAutoReadPassport()
+        public void MainWindowOpensInspectionAndSwitchesAutoReadPassport()
         {
             Button open = agent.OnUi(() => GL_SCR.formMain.Controls.OfType<Button>().First(b => b.Text == "Inspection"));
             agent.OnUi(() => open.PerformClick());
@@ -151,7 +151,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_UpdateCheckShowsTheVersionTheUpdateIniNames()
+        public void UpdateCheckShowsTheVersionTheUpdateIniNames()
         {
             using (UpdateServer server = new UpdateServer("[Version]\r\nAppVersion=1.2.3.0\r\n"))
             {
